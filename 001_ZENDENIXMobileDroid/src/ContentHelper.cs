@@ -44,7 +44,7 @@ namespace ZENDENIX.Mobile.Droid
         /// </summary>
         public static void OpenFile(Java.IO.File file, string failureMessage = null)
         {
-            if (file != null && file.Exists())
+            if (file != null && file.Exists() && ApplicationContext.Activity != null)
             {
                 var activity = ApplicationContext.Activity;
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
@@ -152,7 +152,7 @@ namespace ZENDENIX.Mobile.Droid
 
             var filter = new FileListFilter { SearchExtensions = searchExtensions };
             var files = dir.ListFiles(filter);
-            result.AddRange(files);
+            result.AddRange(files.Where((f) => !f.IsDirectory));
 
             return result;
         }
@@ -344,7 +344,7 @@ namespace ZENDENIX.Mobile.Droid
             }
             catch (System.UnauthorizedAccessException exception)
             {
-                System.Diagnostics.Debug.WriteLine("Unauthorized Exception - ", exception.Message);
+                System.Diagnostics.Debug.WriteLine("Unauthorized Exception - " + exception.Message);
             }
         }
     }

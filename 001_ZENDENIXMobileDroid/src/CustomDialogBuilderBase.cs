@@ -60,8 +60,7 @@ namespace ZENDENIX.Mobile.Droid
 
 					case NotificationArgs.ButtonStyle.WhiteWithRedText:
                         positiveButton.SetBackgroundResource(Resource.Drawable.selector_bg_white_rounded_with_borders);
-						// Passes a color resource id where a color value is taken.
-						positiveButton.SetTextColor(Resource.Color.red);
+						positiveButton.SetTextColor(context.Resources.GetColor(Resource.Color.red));
 					break;
 				}
             }

@@ -57,9 +57,9 @@ namespace ZENDENIX.Mobile.Droid
 		}, System.Threading.LazyThreadSafetyMode.PublicationOnly);
 		private static Lazy<string> deviceUUIDGenerator = new Lazy<string>(() =>{
 			var id = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId).EnsureNotNull();
-			// The ID is the .NET hash of the Android ID, not the Android ID itself. String hash
-			// codes are not guaranteed to stay the same across runtimes or processes.
-			return id.GetHashCode().ToString();
+			// The ID is a hash of the Android ID, not the Android ID itself; SHA-256 keeps it the
+			// same across processes, which string.GetHashCode does not on .NET.
+			return BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(id)), 0).ToString();
 		}, System.Threading.LazyThreadSafetyMode.PublicationOnly);
 	}
 }

@@ -97,9 +97,8 @@ namespace ZENDENIX.Mobile.Droid
 			var layoutInflater = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
 			var view = layoutInflater.Inflate(Resource.Layout.feature_dialog, null);
 
-		    // Reads ActionBar, which is null for activities without an action bar and then throws
-		    // here.
-		    var actionBarHeight = context.ActionBar.Height;
+		    // Without an action bar the header keeps its own height.
+		    var actionBarHeight = context.ActionBar?.Height ?? ViewGroup.LayoutParams.WrapContent;
 			var header = view.FindViewById<RelativeLayout>(Resource.Id.featureDialog_header);
 		    var layoutParams = header.LayoutParameters;
 		    layoutParams.Height = actionBarHeight;

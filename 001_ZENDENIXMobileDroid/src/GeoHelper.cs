@@ -36,7 +36,7 @@ namespace ZENDENIX.Mobile.Droid
 					return true;
 				} catch (ActivityNotFoundException) {
 					// failed to find the app, let's use maps (to show directions in the web)
-					intent = CreateMapsIntent(source?.Latitude ?? 0, source?.Longitude ?? 0, destination.Latitude, destination.Longitude);
+					intent = CreateMapsIntent(source?.Latitude, source?.Longitude, destination.Latitude, destination.Longitude);
 
 					try {
 						ApplicationContext.Activity.StartActivity(intent);
@@ -51,22 +51,22 @@ namespace ZENDENIX.Mobile.Droid
 
 		private static Intent CreateNavigationIntent(decimal latitude, decimal longitude)
 		{
-			var uri = Uri.Parse($"google.navigation:q={latitude},{longitude}");
+			var uri = Uri.Parse(FormattableString.Invariant($"google.navigation:q={latitude},{longitude}"));
 			var intent = new Intent(Intent.ActionView, uri);
 			return intent;
 		}
 
 		private static Intent CreateGeoIntent(decimal latitude, decimal longitude, string address)
 		{
-			var uri = Uri.Parse($"geo:0,0?q={latitude},{longitude} ({address})");
+			var uri = Uri.Parse(FormattableString.Invariant($"geo:0,0?q={latitude},{longitude} ({System.Uri.EscapeDataString(address ?? "")})"));
 			var intent = new Intent(Intent.ActionView, uri);
 			return intent;
 		}
 
-		private static Intent CreateMapsIntent(decimal sourceLatitude, decimal sourceLongitude, decimal destinationLatitude, decimal destinationLongitude)
+		private static Intent CreateMapsIntent(decimal? sourceLatitude, decimal? sourceLongitude, decimal destinationLatitude, decimal destinationLongitude)
 		{
 			var uri = Uri.Parse(
-				$"http://maps.google.com/maps?t=m&saddr={sourceLatitude},{sourceLongitude}&daddr={destinationLatitude},{destinationLongitude}"
+				FormattableString.Invariant($"http://maps.google.com/maps?t=m{(sourceLatitude == null ? "" : FormattableString.Invariant($"&saddr={sourceLatitude},{sourceLongitude}"))}&daddr={destinationLatitude},{destinationLongitude}")
 			);
 			var intent = new Intent(Intent.ActionView, uri);
 			return intent;

@@ -222,7 +222,7 @@ public abstract class ActivityBase : Activity
                 
             case 512:
                 // If request is cancelled, the result arrays are empty.
-                var isGranted = grantResults.Length == 1 && grantResults[0] == Permission.Granted;
+                var isGranted = grantResults.AllGranted();
                 Analytics.Event(new AnalyticsEvent
                 {
                     Action = "Location Services Enabled",

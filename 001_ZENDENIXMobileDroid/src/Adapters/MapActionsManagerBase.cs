@@ -292,7 +292,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         private void UpdateMapViewButton()
         {
             // Picks the icon for the button from the saved map type.
-            var icon = settings.MapDisplayMode == CommonEnums.MapType.Map ? Resource.Drawable.fa_icon_basic_map : settings.MapDisplayMode == CommonEnums.MapType.Satellite ? Resource.Drawable.fa_icon_hybrid_map : Resource.Drawable.fa_icon_satellite;
+            var icon = settings.MapDisplayMode == CommonEnums.MapType.Map ? Resource.Drawable.fa_icon_basic_map : settings.MapDisplayMode == CommonEnums.MapType.Satellite ? Resource.Drawable.fa_icon_satellite : Resource.Drawable.fa_icon_hybrid_map;
             layoutView.FindViewById<TextView>(Resource.Id.mapActionsMap).SetCompoundDrawablesWithIntrinsicBounds(0, icon, 0, 0);
         }
 
@@ -336,7 +336,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 activity.RunOnUi(() =>
                 {
                     activity.NotificationDialogBuilder().Notify(
-                    Resource.Drawable.notification_user_icon,
+                    Resource.Drawable.loading_backround_alt,
                     settings.SearchResultsShowParcelBoundaries ? Resource.Drawable.checked_blue : Resource.Drawable.unchecked_blue,
                     $"Parcel Boundaries{System.Environment.NewLine}are now {(settings.SearchResultsShowParcelBoundaries ? "ON" : "OFF")}");
                     parcelsButton.SetCompoundDrawablesWithIntrinsicBounds(0, settings.SearchResultsShowParcelBoundaries ? Resource.Drawable.fa_icon_on : Resource.Drawable.fa_icon_off, 0, 0);
@@ -472,7 +472,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
             var menu = layoutView.FindViewById<ViewGroup>(Resource.Id.mapActionsMenuContainer);
             var overlay = layoutView.FindViewById<ViewGroup>(Resource.Id.mapActionsMenu);
             var container = layoutView.FindViewById<ViewGroup>(Resource.Id.mapActionsBackgroundOverlay);
-            int px = Convert.ToInt32(ApplicationContext.Activity.Resources.GetDimension(Resource.Dimen.map_actions_invisible_menu_dp));
+            int px = Convert.ToInt32(ApplicationContext.Activity.Resources.GetDimension(Resource.Dimension.map_actions_invisible_menu_dp));
             var layoutParams = ((RelativeLayout.LayoutParams)overlay.LayoutParameters);
 
             // The start margins are applied here and MarginAnimation then runs from the start

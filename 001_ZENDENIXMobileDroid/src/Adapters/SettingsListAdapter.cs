@@ -417,9 +417,10 @@ namespace ZENDENIX.Mobile.Droid.Adapters
             if (updateOtherGroupHeaderViews)
             {
                 //clear other group headers
-                for (int i = 0; i < listView.ChildCount - 1; i++)
+                for (int i = 0; i < listView.ChildCount; i++)
                 {
                     var childView = listView.GetChildAt(i);
+                    if (childView.FindViewById(Resource.Id.Title) == null) continue; // the contact footer
                     childView.SetBackgroundColor(Resource.Color.Const_Background);
                     childView.FindViewById<CachedImageView>(Resource.Id.ExpandCollapseIndicator).Visibility = ViewStates.Visible;
                     childView.FindViewById<TextView>(Resource.Id.Title).SetTextColor(Resource.Color.Const_Primary);
@@ -648,7 +649,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 intent.PutExtra(Android.Speech.RecognizerIntent.ExtraSpeechInputPossiblyCompleteSilenceLengthMillis, 1500);
                 intent.PutExtra(Android.Speech.RecognizerIntent.ExtraSpeechInputMinimumLengthMillis, 15000);
                 intent.PutExtra(Android.Speech.RecognizerIntent.ExtraMaxResults, 1);
-                intent.PutExtra(Android.Speech.RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default);
+                intent.PutExtra(Android.Speech.RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default.ToLanguageTag());
 
                 var currentFragment = NavigationHelper.CurrentFragment;
                 // The request is started from the current fragment, so that fragment must forward

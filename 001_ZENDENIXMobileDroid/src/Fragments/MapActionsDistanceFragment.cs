@@ -131,7 +131,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
       this.layoutView.FindViewById<Button>(Resource.Id.map_actions_distance_cancel_btn).Click += (sender, e) =>
       {
-        NavigationHelper.Back(childActivity: false, remove: false);
+        NavigationHelper.Back();
       };
 
       this.layoutView.FindViewById<Button>(Resource.Id.map_actions_distance_apply_btn).Click += (sender, e) => { this.Apply(); };
@@ -189,7 +189,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
       }
 
       // Navigates back right after publishing, without waiting for the search result.
-      NavigationHelper.Back(childActivity: false, remove: false); 
+      NavigationHelper.Back(); 
     }
 
     private void UpdateRadius()

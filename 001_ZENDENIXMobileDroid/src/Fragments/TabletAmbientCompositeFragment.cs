@@ -215,7 +215,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 {
                     ClearProperty(() =>
                     {
-                        ResetSearch(false, true);
+                        ResetSearch(true, true);
                     });
                 }
                 else

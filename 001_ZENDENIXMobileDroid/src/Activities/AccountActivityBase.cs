@@ -1,0 +1,6 @@
+namespace ZENDENIX.Mobile.Droid.Activities
+{
+    public abstract class AccountActivityBase : ActivityBase
+    {
+    }
+}

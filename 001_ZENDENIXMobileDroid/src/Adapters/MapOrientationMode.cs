@@ -1,0 +1,8 @@
+namespace ZENDENIX.Mobile.Droid.Adapters
+{
+    public enum MapOrientationMode
+    {
+        North,
+        User
+    }
+}

@@ -1,0 +1,29 @@
+using Android.Content;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.Utilities
+{
+	/// <summary>
+	/// A frame whose width is limited to MaxWidth pixels; -1 leaves it unlimited.
+	/// </summary>
+	public class CustomFrameLayout : FrameLayout
+	{
+		public CustomFrameLayout(Context context) : base(context)
+		{ }
+
+		public CustomFrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+		{ }
+
+		public int MaxWidth { get; set; } = -1;
+
+		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+		{
+			if (this.MaxWidth > -1 && MeasureSpec.GetSize(widthMeasureSpec) > this.MaxWidth)
+				widthMeasureSpec = MeasureSpec.MakeMeasureSpec(this.MaxWidth, MeasureSpecMode.AtMost);
+
+			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
+		}
+	}
+}

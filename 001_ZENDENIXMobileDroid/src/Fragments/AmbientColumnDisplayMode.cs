@@ -1,0 +1,8 @@
+namespace ZENDENIX.Mobile.Droid.Fragments
+{
+    public enum AmbientColumnDisplayMode
+    {
+        Visible,
+        Sliver
+    }
+}

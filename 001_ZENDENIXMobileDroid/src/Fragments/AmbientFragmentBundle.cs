@@ -1,0 +1,6 @@
+namespace ZENDENIX.Mobile.Droid.Fragments
+{
+    public class AmbientFragmentBundle : FragmentBundle
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZENDENIX.Mobile.Droid.Fragments
+{
+    public enum CompositeFragmentType
+    {
+        Ambient,
+        Map,
+        List,
+        Details,
+        TrafficCountDetails
+    }
+}

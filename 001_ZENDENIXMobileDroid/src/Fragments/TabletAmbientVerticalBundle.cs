@@ -1,0 +1,7 @@
+namespace ZENDENIX.Mobile.Droid.Fragments
+{
+    public class TabletAmbientVerticalBundle : FragmentBundle
+    {
+        public bool AutoRefreshEnabled { get; set; } = true;
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZENDENIX.Mobile.Shared.AmbientEnums
+{
+    public enum AmbientPage
+    {
+        Properties,
+        Schools
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZENDENIX.Mobile.Shared.CommonEnums
+{
+    public enum FragmentTransitionStyle
+    {
+        Fade,
+        SelfModalSlideFromTop,
+        SelfModalSlideFromBottom,
+        BottomModalSlideAndFade
+    }
+}

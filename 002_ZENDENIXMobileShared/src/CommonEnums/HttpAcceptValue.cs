@@ -1,0 +1,9 @@
+namespace ZENDENIX.Mobile.Shared.CommonEnums
+{
+    public enum HttpAcceptValue
+    {
+        Json,
+        Pdf,
+        Any
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZENDENIX.Mobile.Shared.CommonEnums
+{
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warning,
+        Error
+    }
+}

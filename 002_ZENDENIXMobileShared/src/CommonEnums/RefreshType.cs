@@ -1,0 +1,7 @@
+namespace ZENDENIX.Mobile.Shared.CommonEnums
+{
+    public enum RefreshType
+    {
+        SaveSearch
+    }
+}

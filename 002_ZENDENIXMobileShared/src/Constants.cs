@@ -1,0 +1,37 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace ZENDENIX.Mobile.Shared
+{
+    public static class Constants
+    {
+        public const string DefaultApiBaseUrl = "http://127.0.0.1:5080/";
+
+        public static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
+        {
+            DateTimeZoneHandling = DateTimeZoneHandling.Utc,
+            Converters = { new StringEnumConverter() }
+        };
+
+        // Set by the host (the stand-in device's --api) before the app starts.
+        public static string ApiBaseUrlOverride { get; set; }
+
+        public static string ApiBaseUrl { get; private set; } = DefaultApiBaseUrl;
+
+        public static void Initialize(bool isAndroid)
+        {
+            var url = Environment.GetEnvironmentVariable("ZENDENIX_API_URL");
+            if (string.IsNullOrWhiteSpace(url))
+            {
+                url = ApiBaseUrlOverride;
+            }
+            if (string.IsNullOrWhiteSpace(url))
+            {
+                url = DefaultApiBaseUrl;
+            }
+
+            ApiBaseUrl = url.EndsWith("/") ? url : url + "/";
+        }
+    }
+}

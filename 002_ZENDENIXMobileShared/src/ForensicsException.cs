@@ -1,0 +1,11 @@
+using System;
+
+namespace ZENDENIX.Mobile.Shared
+{
+    public class ForensicsException : Exception
+    {
+        public ForensicsException(string message) : base(message)
+        {
+        }
+    }
+}

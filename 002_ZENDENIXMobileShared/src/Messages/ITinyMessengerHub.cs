@@ -1,0 +1,16 @@
+using System;
+using System.Threading.Tasks;
+
+namespace ZENDENIX.Mobile.Shared
+{
+    public interface ITinyMessengerHub
+    {
+        TinyMessageSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : class, ITinyMessage;
+
+        void Unsubscribe(TinyMessageSubscriptionToken token);
+
+        void Publish<TMessage>(TMessage message) where TMessage : class, ITinyMessage;
+
+        Task PublishAsync<TMessage>(TMessage message) where TMessage : class, ITinyMessage;
+    }
+}

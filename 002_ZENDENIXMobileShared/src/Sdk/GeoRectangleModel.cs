@@ -1,0 +1,9 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public class GeoRectangleModel
+    {
+        public GeoPointModel NorthEast { get; set; }
+
+        public GeoPointModel SouthWest { get; set; }
+    }
+}

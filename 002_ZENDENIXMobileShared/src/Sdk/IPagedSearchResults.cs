@@ -1,0 +1,11 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public interface IPagedSearchResults
+    {
+        int PageNumber { get; }
+
+        int PageSize { get; }
+
+        int TotalCount { get; }
+    }
+}

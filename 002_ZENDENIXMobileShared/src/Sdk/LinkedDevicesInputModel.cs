@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public class LinkedDevicesInputModel
+    {
+        public List<string> DeviceIds { get; set; }
+    }
+}

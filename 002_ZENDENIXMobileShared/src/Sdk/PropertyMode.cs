@@ -1,0 +1,8 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public enum PropertyMode
+    {
+        Agent,
+        Web
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public class ReportConfigModel
+    {
+        public ReportStateModel State { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public class ReportStateModel
+    {
+        public bool IsBuyerTour { get; set; }
+
+        public BuyerTourModel BuyerTour { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public enum ReportType
+    {
+        Tenant
+    }
+}

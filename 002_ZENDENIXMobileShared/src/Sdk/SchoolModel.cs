@@ -1,0 +1,13 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public class SchoolModel
+    {
+        public long SchoolId { get; set; }
+
+        public string Name { get; set; }
+
+        public string Level { get; set; }
+
+        public GeoPointModel Location { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZENDENIX.Mobile.Shared.Sdk
+{
+    public enum SignInStatus
+    {
+        Success,
+        InvalidCredentials,
+        DeviceNotLinked,
+        DeviceLimitExceeded,
+    }
+}
