@@ -4,65 +4,40 @@ using System.Globalization;
 using Android.Content;
 using Android.Host;
 
-namespace Android.Provider
+namespace Android.Provider;
+
+public static partial class Settings
 {
-    public static partial class Settings
+    public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+
+    static int GetInt(Dictionary<string, string> values, string name, int def) =>
+        values.TryGetValue(name, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : def;
+
+    public static partial class System
     {
-        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
-
-        static int GetInt(Dictionary<string, string> values, string name, int def) =>
-            values.TryGetValue(name, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : def;
-
-        static int GetInt(Dictionary<string, string> values, string name) =>
-            values.TryGetValue(name, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : throw new SettingNotFoundException(name);
-
-        public partial class SettingNotFoundException : Android.Util.AndroidException
-        {
-            public SettingNotFoundException(string msg) : base(msg)
-            {
-            }
-        }
-
-        public static partial class System
-        {
-            public const string AccelerometerRotation = "accelerometer_rotation";
-
-            public static int GetInt(ContentResolver cr, string name, int def) => Settings.GetInt(Device.SystemSettings, name, def);
-
-            public static int GetInt(ContentResolver cr, string name) => Settings.GetInt(Device.SystemSettings, name);
-
-            public static string GetString(ContentResolver cr, string name) => Device.SystemSettings.TryGetValue(name, out var v) ? v : null;
-        }
-
-        public static partial class Global
-        {
-            public const string AirplaneModeOn = "airplane_mode_on";
-
-            public static int GetInt(ContentResolver cr, string name, int def) =>
-                name == AirplaneModeOn && !Device.GlobalSettings.ContainsKey(name) ? (Device.AirplaneMode ? 1 : 0) : Settings.GetInt(Device.GlobalSettings, name, def);
-
-            public static int GetInt(ContentResolver cr, string name) =>
-                name == AirplaneModeOn && !Device.GlobalSettings.ContainsKey(name) ? (Device.AirplaneMode ? 1 : 0) : Settings.GetInt(Device.GlobalSettings, name);
-
-            public static string GetString(ContentResolver cr, string name) => Device.GlobalSettings.TryGetValue(name, out var v) ? v : null;
-        }
-
-        public static partial class Secure
-        {
-            public const string AndroidId = "android_id";
-            public const string LocationMode = "location_mode";
-
-            public static string GetString(ContentResolver cr, string name) =>
-                Device.SecureSettings.TryGetValue(name, out var v) ? v : name == AndroidId ? Device.AndroidId : null;
-
-            public static int GetInt(ContentResolver cr, string name, int def) =>
-                name == LocationMode && !Device.SecureSettings.ContainsKey(name) ? (Device.LocationEnabled ? 3 : 0) : Settings.GetInt(Device.SecureSettings, name, def);
-        }
+        public const string AccelerometerRotation = "accelerometer_rotation";
+        public static int GetInt(ContentResolver cr, string name, int def) => Settings.GetInt(Device.SystemSettings, name, def);
     }
 
-    public static partial class MediaStore
+    public static partial class Global
     {
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ExtraOutput = "output";
+        public const string AirplaneModeOn = "airplane_mode_on";
+
+        public static int GetInt(ContentResolver cr, string name, int def) =>
+            name == AirplaneModeOn && !Device.GlobalSettings.ContainsKey(name) ? (Device.AirplaneMode ? 1 : 0) : Settings.GetInt(Device.GlobalSettings, name, def);
     }
+
+    public static partial class Secure
+    {
+        public const string AndroidId = "android_id";
+
+        public static string GetString(ContentResolver cr, string name) =>
+            Device.SecureSettings.TryGetValue(name, out var v) ? v : name == AndroidId ? Device.AndroidId : null;
+    }
+}
+
+public static partial class MediaStore
+{
+    public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
+    public const string ExtraOutput = "output";
 }

@@ -22,6 +22,7 @@ namespace ZENDENIX.Tests
         static void Restart()
         {
             AndroidDevice.Reset();
+            AndroidDevice.IsTablet = false;
             AndroidDevice.Start(typeof(SecureActivity).Assembly);
         }
 

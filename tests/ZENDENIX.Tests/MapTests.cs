@@ -18,7 +18,7 @@ namespace ZENDENIX.Tests
     [Collection("device")]
     public class MapTests
     {
-        static GoogleMap Map(string id = "mapView")
+        internal static GoogleMap Map(string id = "mapView")
         {
             GoogleMap map = null;
             var listener = new MapReadyListener();
@@ -29,11 +29,11 @@ namespace ZENDENIX.Tests
 
         static TouchMapView MapView => (TouchMapView)Device.Find("mapView");
 
-        static bool Shown(string id) => Device.Find(id)?.Visibility == ViewStates.Visible;
+        internal static bool Shown(string id) => Device.Find(id)?.Visibility == ViewStates.Visible;
 
-        static bool Wait(System.Func<bool> condition) => TestHost.WaitFor(condition);
+        internal static bool Wait(System.Func<bool> condition) => TestHost.WaitFor(condition);
 
-        static void Home()
+        internal static void Home()
         {
             TestHost.Start(beforeStart: () => { Device.Latitude = 33.451; Device.Longitude = -112.07; });
             ApiSignInTests.LinkThisDevice("agent@example.com");
@@ -54,7 +54,7 @@ namespace ZENDENIX.Tests
             }
         }
 
-        static void Menu(string item)
+        internal static void Menu(string item)
         {
             Device.Tap("mapActionsOpenButton");
             Assert.True(Shown("mapActionsMenuContainer"));
@@ -74,7 +74,7 @@ namespace ZENDENIX.Tests
                     MapView.DispatchTouchEvent(MotionEvent.Obtain(0, 0, t.Action, t.X, t.Y, 0));
         }
 
-        static PropertyResultsFragmentBundle Data() => ((TabletAmbientCompositeFragment)NavigationHelper.CurrentFragment).FindFragmentByTag<TabletPropertyMapFragment>().Data;
+        internal static PropertyResultsFragmentBundle Data() => ((TabletAmbientCompositeFragment)NavigationHelper.CurrentFragment).FindFragmentByTag<TabletPropertyMapFragment>().Data;
 
         [Fact]
         public void ParcelBoundariesAreSavedOnTheApiAndZoomIn()

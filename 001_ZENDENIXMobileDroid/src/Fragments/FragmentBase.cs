@@ -50,6 +50,16 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
         protected ITinyMessengerHub MessageHub => ServiceLocator.Get<ITinyMessengerHub>();
 
+        // Results of requests started from this fragment (e.g. VoiceRecordingBuilder's speech
+        // recognition) are handed on to whoever listens.
+        public event Action<int, Result, Android.Content.Intent> ActivityResult;
+
+        public override void OnActivityResult(int requestCode, Result resultCode, Android.Content.Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            ActivityResult?.Invoke(requestCode, resultCode, data);
+        }
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);

@@ -15,7 +15,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
             get => currentLocation;
             set
             {
-                if (value != null && (currentLocation == null || !GeoUtilities.IsCloseTo(value, currentLocation)))
+                if (value != null && currentLocation != null && !GeoUtilities.IsCloseTo(value, currentLocation))
                 {
                     ChangedLocation = true;
                 }

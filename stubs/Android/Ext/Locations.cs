@@ -4,107 +4,63 @@ using Android.Host;
 using Android.OS;
 using Android.Runtime;
 
-namespace Android.Locations
+namespace Android.Locations;
+
+public partial class Location(string provider) : Java.Lang.Object
 {
-    public partial class Location : Java.Lang.Object
+    public double Latitude { get; set; }
+    public double Longitude { get; set; }
+}
+
+public enum Availability
+{
+}
+
+public partial interface ILocationListener : IJavaObject
+{
+    void OnLocationChanged(Location location);
+    void OnProviderDisabled(string provider);
+    void OnProviderEnabled(string provider);
+    void OnStatusChanged(string provider, [GeneratedEnum] Availability status, Bundle extras);
+}
+
+public partial class LocationManager : Java.Lang.Object
+{
+    public const string GpsProvider = "gps";
+    static LocationManager current;
+    readonly List<(string provider, ILocationListener listener)> listeners = new List<(string, ILocationListener)>();
+    static LocationManager() => Device.LocationChanged += (latitude, longitude) => current?.DeviceLocationChanged();
+
+    // The device makes one per app start (Device.Reset forgets it); only the latest one hears the device's moves.
+    internal LocationManager() => current = this;
+    public bool IsProviderEnabled(string provider) => Device.LocationEnabled;
+    public Location GetLastKnownLocation(string provider) => this.IsProviderEnabled(provider) ? Current(provider) : null;
+
+    public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
     {
-        public Location(string provider)
-        {
-            this.Provider = provider;
-        }
-
-        public string Provider { get; }
-
-        public double Latitude { get; set; }
-
-        public double Longitude { get; set; }
+        lock (this.listeners) this.listeners.Add((provider, listener));
     }
 
-    public enum Availability
+    public void RemoveUpdates(ILocationListener listener)
     {
-        OutOfService = 0,
-        TemporarilyUnavailable = 1,
-        Available = 2,
+        lock (this.listeners) this.listeners.RemoveAll(l => l.listener == listener);
     }
 
-    public partial interface ILocationListener : IJavaObject
+    static Location Current(string provider)
     {
-        void OnLocationChanged(Location location);
-
-        void OnProviderDisabled(string provider);
-
-        void OnProviderEnabled(string provider);
-
-        void OnStatusChanged(string provider, [GeneratedEnum] Availability status, Bundle extras);
+        if (Device.Latitude == null || Device.Longitude == null) return null;
+        return new Location(provider) { Latitude = Device.Latitude.Value, Longitude = Device.Longitude.Value };
     }
 
-    public partial class LocationManager : Java.Lang.Object
+    void DeviceLocationChanged()
     {
-        public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
-        public const string PassiveProvider = "passive";
+        (string provider, ILocationListener listener)[] targets;
+        lock (this.listeners) targets = this.listeners.ToArray();
 
-        static LocationManager current;
-
-        readonly List<(string provider, ILocationListener listener)> listeners = new List<(string, ILocationListener)>();
-
-        static LocationManager()
+        foreach (var (provider, listener) in targets)
         {
-            Device.LocationChanged += (latitude, longitude) => current?.DeviceLocationChanged();
-        }
-
-        // The device makes one per app start (Device.Reset forgets it); only the latest one hears the device's moves.
-        LocationManager()
-        {
-            current = this;
-        }
-
-        public bool IsProviderEnabled(string provider) => Device.LocationEnabled;
-
-        public Location GetLastKnownLocation(string provider) => this.IsProviderEnabled(provider) ? Current(provider) : null;
-
-        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
-        {
-            lock (this.listeners)
-            {
-                this.listeners.Add((provider, listener));
-            }
-        }
-
-        public void RemoveUpdates(ILocationListener listener)
-        {
-            lock (this.listeners)
-            {
-                this.listeners.RemoveAll(l => l.listener == listener);
-            }
-        }
-
-        static Location Current(string provider)
-        {
-            if (Device.Latitude == null || Device.Longitude == null)
-            {
-                return null;
-            }
-
-            return new Location(provider) { Latitude = Device.Latitude.Value, Longitude = Device.Longitude.Value };
-        }
-
-        void DeviceLocationChanged()
-        {
-            (string provider, ILocationListener listener)[] targets;
-            lock (this.listeners)
-            {
-                targets = this.listeners.ToArray();
-            }
-
-            foreach (var (provider, listener) in targets)
-            {
-                var location = Device.LocationEnabled ? Current(provider) : null;
-                if (location != null)
-                {
-                    listener.OnLocationChanged(location);
-                }
-            }
+            var location = Device.LocationEnabled ? Current(provider) : null;
+            if (location != null) listener.OnLocationChanged(location);
         }
     }
 }

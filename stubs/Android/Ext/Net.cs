@@ -1,21 +1,15 @@
 // Stand-in for Mono.Android: Android.Net connectivity (ConnectivityManager, NetworkInfo) answering from the device's Online setting.
 using Android.Host;
 
-namespace Android.Net
+namespace Android.Net;
+
+public partial class NetworkInfo : Java.Lang.Object
 {
-    public partial class NetworkInfo : Java.Lang.Object
-    {
-        internal NetworkInfo()
-        {
-        }
+    internal NetworkInfo() { }
+    public bool IsConnectedOrConnecting => Device.Online;
+}
 
-        public bool IsConnected => Device.Online;
-
-        public bool IsConnectedOrConnecting => Device.Online;
-    }
-
-    public partial class ConnectivityManager : Java.Lang.Object
-    {
-        public NetworkInfo ActiveNetworkInfo => Device.Online ? new NetworkInfo() : null;
-    }
+public partial class ConnectivityManager : Java.Lang.Object
+{
+    public NetworkInfo ActiveNetworkInfo => Device.Online ? new NetworkInfo() : null;
 }

@@ -1,18 +1,16 @@
 // Stand-in for Mono.Android: Android.Speech.RecognizerIntent (the speech recognizer intent's action and extra names).
-namespace Android.Speech
+namespace Android.Speech;
+
+public partial class RecognizerIntent : Java.Lang.Object
 {
-    public partial class RecognizerIntent : Java.Lang.Object
-    {
-        public const string ActionRecognizeSpeech = "android.speech.action.RECOGNIZE_SPEECH";
-        public const string ExtraLanguageModel = "android.speech.extra.LANGUAGE_MODEL";
-        public const string LanguageModelFreeForm = "free_form";
-        public const string LanguageModelWebSearch = "web_search";
-        public const string ExtraPrompt = "android.speech.extra.PROMPT";
-        public const string ExtraLanguage = "android.speech.extra.LANGUAGE";
-        public const string ExtraMaxResults = "android.speech.extra.MAX_RESULTS";
-        public const string ExtraResults = "android.speech.extra.RESULTS";
-        public const string ExtraSpeechInputCompleteSilenceLengthMillis = "android.speech.extras.SPEECH_INPUT_COMPLETE_SILENCE_LENGTH_MILLIS";
-        public const string ExtraSpeechInputPossiblyCompleteSilenceLengthMillis = "android.speech.extras.SPEECH_INPUT_POSSIBLY_COMPLETE_SILENCE_LENGTH_MILLIS";
-        public const string ExtraSpeechInputMinimumLengthMillis = "android.speech.extras.SPEECH_INPUT_MINIMUM_LENGTH_MILLIS";
-    }
+    public const string ActionRecognizeSpeech = "android.speech.action.RECOGNIZE_SPEECH";
+    public const string ExtraLanguageModel = "android.speech.extra.LANGUAGE_MODEL";
+    public const string LanguageModelFreeForm = "free_form";
+    public const string ExtraPrompt = "android.speech.extra.PROMPT";
+    public const string ExtraLanguage = "android.speech.extra.LANGUAGE";
+    public const string ExtraMaxResults = "android.speech.extra.MAX_RESULTS";
+    public const string ExtraResults = "android.speech.extra.RESULTS";
+    public const string ExtraSpeechInputCompleteSilenceLengthMillis = "android.speech.extras.SPEECH_INPUT_COMPLETE_SILENCE_LENGTH_MILLIS";
+    public const string ExtraSpeechInputPossiblyCompleteSilenceLengthMillis = "android.speech.extras.SPEECH_INPUT_POSSIBLY_COMPLETE_SILENCE_LENGTH_MILLIS";
+    public const string ExtraSpeechInputMinimumLengthMillis = "android.speech.extras.SPEECH_INPUT_MINIMUM_LENGTH_MILLIS";
 }

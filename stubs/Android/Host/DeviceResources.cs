@@ -5,135 +5,63 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace Android.Host
+namespace Android.Host;
+
+public static partial class Device
 {
-    public static partial class Device
+    static readonly Dictionary<int, (string Kind, string Name)> ResourceNames = new Dictionary<int, (string, string)>();
+    static readonly Dictionary<string, int> ResourceIds = new Dictionary<string, int>();
+    static readonly Dictionary<string, Type> viewTypes = new Dictionary<string, Type>();
+    internal static (string Kind, string Name) ResourceName(int id) => ResourceNames.TryGetValue(id, out var n) ? n : (null, null);
+    internal static int ResourceId(string kind, string name) => ResourceIds.TryGetValue(kind + "/" + name, out var id) ? id : 0;
+    static readonly Dictionary<string, int> frameworkIds = new Dictionary<string, int> { ["content"] = Android.Resource.Id.Content, ["list"] = Android.Resource.Id.List, ["empty"] = Android.Resource.Id.Empty, ["text1"] = Android.Resource.Id.Text1, ["text2"] = Android.Resource.Id.Text2 };
+    internal static int FrameworkId(string name) => frameworkIds.GetValueOrDefault(name);
+
+    public static string IdName(int id)
     {
-        static readonly Dictionary<int, (string Kind, string Name)> ResourceNames = new Dictionary<int, (string, string)>();
-        static readonly Dictionary<string, int> ResourceIds = new Dictionary<string, int>();
-        static readonly Dictionary<string, Type> viewTypes = new Dictionary<string, Type>();
-        static Dictionary<string, Type> typesByName;
+        if (id == -1 || id == 0) return string.Empty;
+        var framework = frameworkIds.FirstOrDefault(p => p.Value == id).Key;
+        if (framework != null) return "android:" + framework;
+        var (kind, name) = ResourceName(id);
+        return kind == "id" ? name : "0x" + id.ToString("x");
+    }
 
-        internal static (string Kind, string Name) ResourceName(int id) => ResourceNames.TryGetValue(id, out var n) ? n : (null, null);
-
-        internal static int ResourceId(string kind, string name) => ResourceIds.TryGetValue(kind + "/" + name, out var id) ? id : 0;
-
-        internal static int FrameworkId(string name) => name switch
+    internal static IEnumerable<string> ResourceFolders(string kind)
+    {
+        if (AppDir == null) yield break;
+        var folders = IsTablet ? new[] { kind, kind + "-large" } : new[] { kind };
+        foreach (var folder in folders)
         {
-            "content" => Android.Resource.Id.Content,
-            "list" => Android.Resource.Id.List,
-            "empty" => Android.Resource.Id.Empty,
-            "text1" => Android.Resource.Id.Text1,
-            "text2" => Android.Resource.Id.Text2,
-            _ => 0,
-        };
+            var path = Path.Combine(AppDir, "Resources", folder);
+            if (Directory.Exists(path)) yield return path;
+        }
+    }
 
-        /// <summary>The name of a view id ("" for none).</summary>
-        public static string IdName(int id)
+    internal static XElement LoadLayout(int id)
+    {
+        var (kind, name) = ResourceName(id);
+        if (kind != "layout") throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x") + " is not a layout");
+
+        foreach (var folder in ResourceFolders("layout").Reverse())
         {
-            if (id == -1 || id == 0)
-            {
-                return string.Empty;
-            }
-
-            var framework = new[] { "content", "list", "empty", "text1", "text2" }.FirstOrDefault(n => FrameworkId(n) == id);
-            if (framework != null)
-            {
-                return "android:" + framework;
-            }
-
-            var (kind, name) = ResourceName(id);
-            return kind == "id" ? name : "0x" + id.ToString("x");
+            var file = Directory.GetFiles(folder, "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
+            if (file != null) return XDocument.Load(file).Root;
         }
 
-        /// <summary>The values folders (base first) or layout folders (base first) of the app, "-large" ones on a tablet.</summary>
-        internal static IEnumerable<string> ResourceFolders(string kind)
+        throw new Android.Content.Res.Resources.NotFoundException("Layout file not found: " + name);
+    }
+
+    internal static Type ViewType(string name)
+    {
+        lock (viewTypes)
         {
-            if (AppDir == null)
+            if (!viewTypes.TryGetValue(name, out var type))
             {
-                yield break;
+                var names = name.Contains('.') ? new[] { name } : new[] { "Android.Widget.", "Android.Views.", "Android.Webkit." }.Select(ns => ns + name);
+                viewTypes[name] = type = names.Select(n => new[] { typeof(Device).Assembly, AppAssembly }.SelectMany(a => a.GetTypes()).FirstOrDefault(t => typeof(Android.Views.View).IsAssignableFrom(t) && string.Equals(t.FullName?.Replace('+', '.'), n, StringComparison.OrdinalIgnoreCase))).FirstOrDefault(t => t != null);
             }
 
-            var folders = IsTablet ? new[] { kind, kind + "-large" } : new[] { kind };
-            foreach (var folder in folders)
-            {
-                var path = Path.Combine(AppDir, "Resources", folder);
-                if (Directory.Exists(path))
-                {
-                    yield return path;
-                }
-            }
-        }
-
-        internal static XElement LoadLayout(int id)
-        {
-            var (kind, name) = ResourceName(id);
-            if (kind != "layout")
-            {
-                throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x") + " is not a layout");
-            }
-
-            foreach (var folder in ResourceFolders("layout").Reverse())
-            {
-                var file = Directory.GetFiles(folder, "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
-                if (file != null)
-                {
-                    return XDocument.Load(file).Root;
-                }
-            }
-
-            throw new Android.Content.Res.Resources.NotFoundException("Layout file not found: " + name);
-        }
-
-        internal static Type ViewType(string name)
-        {
-            lock (viewTypes)
-            {
-                if (viewTypes.TryGetValue(name, out var cached))
-                {
-                    return cached;
-                }
-
-                Type type;
-                if (name.Contains('.'))
-                {
-                    var key = name;
-                    if (key.StartsWith("com.google.android."))
-                    {
-                        key = "android." + key.Substring("com.google.android.".Length);
-                    }
-
-                    type = TypeByName(key);
-                }
-                else
-                {
-                    type = new[] { "Android.Widget.", "Android.Views.", "Android.Webkit." }.Select(ns => TypeByName(ns + name)).FirstOrDefault(t => t != null);
-                }
-
-                return viewTypes[name] = type;
-            }
-        }
-
-        static Type TypeByName(string name)
-        {
-            if (typesByName == null || (AppAssembly != null && !typesByName.ContainsKey("#" + AppAssembly.FullName)))
-            {
-                typesByName = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
-                foreach (var assembly in new[] { typeof(Device).Assembly, AppAssembly }.Where(a => a != null))
-                {
-                    foreach (var t in assembly.GetTypes().Where(t => typeof(Android.Views.View).IsAssignableFrom(t) && t.FullName != null))
-                    {
-                        typesByName[t.FullName.Replace('+', '.')] = t;
-                    }
-                }
-
-                if (AppAssembly != null)
-                {
-                    typesByName["#" + AppAssembly.FullName] = null;
-                }
-            }
-
-            return typesByName.TryGetValue(name, out var type) ? type : null;
+            return type;
         }
     }
 }
