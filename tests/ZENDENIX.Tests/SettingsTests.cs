@@ -207,7 +207,7 @@ namespace ZENDENIX.Tests
             layout.AddView(toggle);
             var builder = new VoiceRecordingBuilder(layout);
             builder.Initialize();
-            typeof(FragmentBase).GetEvent("ActivityResult").AddEventHandler(fragment, (Action<int, Result, Intent>)builder.HandleVoiceCommandResult);
+            fragment.ActivityResult += builder.HandleVoiceCommandResult;
             int Recognitions() => Device.Intents.Count(i => i.Action == Android.Speech.RecognizerIntent.ActionRecognizeSpeech);
 
             Device.RunOnUi(() => toggle.PerformClick());
