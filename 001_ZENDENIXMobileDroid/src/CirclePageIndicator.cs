@@ -1,4 +1,3 @@
-using Android.Content;
 using Android.Util;
 using Android.Views;
 using AndroidX.ViewPager.Widget;

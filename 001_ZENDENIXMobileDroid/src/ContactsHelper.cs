@@ -1,4 +1,3 @@
-using Android.Content;
 using ZENDENIXMobileAndroid;
 
 namespace ZENDENIX.Mobile.Droid

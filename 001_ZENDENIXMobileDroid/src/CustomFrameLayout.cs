@@ -1,4 +1,3 @@
-using Android.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -10,9 +9,6 @@ namespace Android.Utilities
 	/// </summary>
 	public class CustomFrameLayout : FrameLayout
 	{
-		public CustomFrameLayout(Context context) : base(context)
-		{ }
-
 		public CustomFrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
 		{ }
 

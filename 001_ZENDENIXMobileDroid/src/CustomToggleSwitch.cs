@@ -1,5 +1,4 @@
 using System;
-using Android.Content;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
@@ -16,8 +15,6 @@ namespace ZENDENIX.Mobile.Droid
         private bool isChecked;
 
         protected CustomToggleSwitch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public CustomToggleSwitch(Context context) : this(context, null) { }
 
         public CustomToggleSwitch(Context context, IAttributeSet attrs) : base(context, attrs)
         {

@@ -1,4 +1,3 @@
-using Android.Content;
 using Android.Util;
 using Android.Widget;
 
@@ -6,9 +5,6 @@ namespace ZENDENIX.Mobile.Droid
 {
 	public class DrawableButton : Button
 	{
-		public DrawableButton(Context context) : base(context)
-		{ }
-
 		public DrawableButton(Context context, IAttributeSet attrs) : base(context, attrs)
 		{ }
 	}

@@ -1,5 +1,4 @@
 using Android.App;
-using Android.Content;
 
 namespace ZENDENIX.Mobile.Droid
 {

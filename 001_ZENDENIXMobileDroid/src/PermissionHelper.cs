@@ -7,7 +7,6 @@ namespace ZENDENIXMobileAndroid
 	public static class PermissionHelper
 	{
 		public const int REQUEST_CALL_PHONE_PERMISSION = 511;
-		public const int REQUEST_LOCATION_PERMISSION = 512;
 		public const int REQUEST_CONTACTS_PERMISSION = 515;
 		public const int REQUEST_REPORT_PERMISSION = 519;
 		public const int REQUEST_PROFILE_PHOTO_PERMISSION = 520;

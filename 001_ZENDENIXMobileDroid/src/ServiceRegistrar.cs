@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using ZENDENIX.Mobile.Shared;
-using ZENDENIX.Mobile.Shared.Sdk;
 
 namespace ZENDENIX.Mobile.Droid
 {

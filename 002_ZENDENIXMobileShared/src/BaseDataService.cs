@@ -24,14 +24,5 @@ namespace ZENDENIX.Mobile.Shared
                 throw;
             }
         }
-
-        public static Task RunAsync(Func<Task> call)
-        {
-            return RunAsync<object>(async () =>
-            {
-                await call();
-                return null;
-            });
-        }
     }
 }

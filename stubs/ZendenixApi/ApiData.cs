@@ -8,7 +8,7 @@ namespace ZendenixApi
 {
     public enum PropertyMode { Agent, Web }
 
-    public enum SignInStatus { Success, InvalidCredentials, DeviceNotLinked, DeviceLimitExceeded }
+    public enum SignInStatus { Success, DeviceNotLinked, DeviceLimitExceeded }
 
     public class ApiUser
     {

@@ -45,13 +45,5 @@ namespace ZendenixApi
         {
             return this.Users.FirstOrDefault(u => string.Equals(u.Email, email?.Trim(), StringComparison.OrdinalIgnoreCase));
         }
-
-        public int SessionEventCount(string email)
-        {
-            lock (this)
-            {
-                return this.SessionEvents.Count(e => string.Equals(e.Email, email, StringComparison.OrdinalIgnoreCase));
-            }
-        }
     }
 }

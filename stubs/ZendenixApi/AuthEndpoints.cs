@@ -1,7 +1,6 @@
 // Replacement of the product's web API: sign-in, sign-out and the usage log.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;

@@ -1,4 +1,3 @@
-using Android.Content;
 using Android.Views;
 using Android.Widget;
 using ZENDENIX.Mobile.Droid.Activities;

@@ -20,8 +20,6 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         void Detach();
 
-        void Release();
-
         object GetHighlight();
 
         void RemoveHighlight();

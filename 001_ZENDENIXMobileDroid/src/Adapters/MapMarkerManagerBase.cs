@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using ZENDENIX.Mobile.Droid.Fragments;

@@ -1,4 +1,3 @@
-using Android.Content;
 using Android.Gms.Maps;
 using Android.Util;
 

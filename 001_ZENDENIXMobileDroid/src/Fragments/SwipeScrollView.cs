@@ -1,6 +1,5 @@
 using System;
 
-using Android.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

@@ -3,7 +3,6 @@ namespace ZENDENIX.Mobile.Shared.CommonEnums
     public enum HttpAcceptValue
     {
         Json,
-        Pdf,
-        Any
+        Pdf
     }
 }

@@ -3,8 +3,6 @@ namespace ZENDENIX.Mobile.Shared.CommonEnums
     public enum LogLevel
     {
         Debug,
-        Info,
-        Warning,
         Error
     }
 }

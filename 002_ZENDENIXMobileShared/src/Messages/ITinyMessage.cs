@@ -2,6 +2,5 @@ namespace ZENDENIX.Mobile.Shared
 {
     public interface ITinyMessage
     {
-        object Sender { get; }
     }
 }

@@ -2,8 +2,6 @@ namespace ZENDENIX.Mobile.Shared.Sdk
 {
     public class SchoolModel
     {
-        public long SchoolId { get; set; }
-
         public string Name { get; set; }
 
         public string Level { get; set; }
