@@ -136,15 +136,15 @@ namespace ZENDENIX.Mobile.Droid
                 .ToList();
         }
         /// <summary>
-        /// Recurses into every subdirectory, including hidden ones, because the filter applies only
-        /// to files. Files in subdirectories are added before this directory's own files.
+        /// Recurses into the subdirectories that the filter accepts, so thumbnail and hidden ones
+        /// are skipped. Files in subdirectories are added before this directory's own files.
         /// </summary>
         static List<Java.IO.File> GetJavaFilesInPath(Java.IO.File dir, string[] searchExtensions = null)
         {
             var result = new List<Java.IO.File>();
 
             var recursives = dir
-                .ListFiles()
+                .ListFiles(new FileListFilter())
                 .Where((d) => d.IsDirectory)
                 .ToList();
 
@@ -344,7 +344,7 @@ namespace ZENDENIX.Mobile.Droid
             }
             catch (System.UnauthorizedAccessException exception)
             {
-                System.Diagnostics.Debug.WriteLine("Unauthorized Exception - " + exception.Message);
+                System.Diagnostics.Debug.WriteLine("Unauthorized Exception - ", exception.Message);
             }
         }
     }

@@ -11,18 +11,16 @@ namespace ZENDENIX.Mobile.Droid
 
 		public static Typeface GetDefaultTypeface(Context context)
 		{
-			return defaultTypeface ??= Typeface.Create("sans-serif", TypefaceStyle.Normal);
+			if (defaultTypeface == null)
+			{
+				defaultTypeface = Typeface.Create("sans-serif", TypefaceStyle.Normal);
+			}
+			return defaultTypeface;
 		}
 
 		public View OnCreateView(string name, Context context, IAttributeSet attrs)
 		{
-			TextView view = name switch
-			{
-				"TextView" => new TextView(context, attrs),
-				"Button" => new Button(context, attrs),
-				"EditText" => new EditText(context, attrs),
-				_ => null,
-			};
+			TextView view = name == "TextView" ? new TextView(context, attrs) : name == "Button" ? new Button(context, attrs) : name == "EditText" ? new EditText(context, attrs) : null;
 			view?.SetTypeface(GetDefaultTypeface(context), TypefaceStyle.Normal);
 			return view;
 		}

@@ -58,7 +58,7 @@ namespace ZENDENIX.Mobile.Droid
 
 		private static Intent CreateGeoIntent(decimal latitude, decimal longitude, string address)
 		{
-			var uri = Uri.Parse(FormattableString.Invariant($"geo:0,0?q={latitude},{longitude} ({System.Uri.EscapeDataString(address ?? "")})"));
+			var uri = Uri.Parse(FormattableString.Invariant($"geo:0,0?q={latitude},{longitude} ({address})"));
 			var intent = new Intent(Intent.ActionView, uri);
 			return intent;
 		}

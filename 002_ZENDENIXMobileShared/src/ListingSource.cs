@@ -36,9 +36,9 @@ namespace ZENDENIX.Mobile.Shared
         {
             var result = false;
           
-                // A null State on either source matches any State; the flag properties never
+                // A null State on the compared source matches any State; the flag properties never
                 // take part in equality.
-                result = toCompare != null && (toCompare.State == null || State == null || toCompare.State.Equals(State)) && object.Equals(toCompare.Organization, Organization) && toCompare.AgentId == AgentId;
+                result = ((toCompare.State == null || toCompare.State.Equals(State)) && toCompare.Organization.Equals(Organization) && toCompare.AgentId == AgentId);
             
          
             return result;
@@ -47,8 +47,9 @@ namespace ZENDENIX.Mobile.Shared
         public override int GetHashCode()
         {
             var hash = 17;
-            // State is left out: a null State equals any State. Null members add 0; overflow
-            // wraps unless checked arithmetic is on.
+            // Null members add 0, so all three null gives 206839; overflow wraps unless checked
+            // arithmetic is on.
+            hash = hash * 23 + (this.State?.GetHashCode() ?? 0);
             hash = hash * 23 + (this.Organization?.GetHashCode() ?? 0);
             hash = hash * 23 + (this.AgentId?.GetHashCode() ?? 0);
             return hash;

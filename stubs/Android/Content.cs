@@ -154,6 +154,7 @@ public partial class Intent : Java.Lang.Object, IParcelable
     public Intent PutExtra(string name, int value) => this.Put(name, value);
     public Intent PutExtra(string name, bool value) => this.Put(name, value);
     public Intent PutExtra(string name, IParcelable value) => this.Put(name, value);
+    public Intent PutExtra(string name, Java.IO.ISerializable value) => this.Put(name, value);
     public Intent PutStringArrayListExtra(string name, IList<string> value) => this.Put(name, value);
 
     Intent Put(string name, object value)

@@ -328,7 +328,6 @@ namespace Java.Util
             }
         }
 
-        public string ToLanguageTag() => this.Country.Length > 0 ? this.Language + "-" + this.Country : this.Language;
         public override string ToString() => this.Country.Length > 0 ? this.Language + "_" + this.Country : this.Language;
     }
 }

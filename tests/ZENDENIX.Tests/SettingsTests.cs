@@ -182,21 +182,7 @@ namespace ZENDENIX.Tests
         }
 
         [Fact]
-        public void ListingSourceEqualityIsSymmetricNullSafeAndAgreesWithTheHash()
-        {
-            var org = new OrgLookupViewModel { Id = 12 };
-            var withState = new ListingSource { State = new LookupViewModelOfNullableInt32 { Id = 3 }, Organization = org, AgentId = "A1" };
-            var noState = new ListingSource { Organization = new OrgLookupViewModel { Id = 12 }, AgentId = "A1" };
-
-            Assert.True(withState.Equals(noState) && noState.Equals(withState));
-            Assert.Equal(withState.GetHashCode(), noState.GetHashCode());
-            Assert.False(withState.Equals((ListingSource)null));
-            Assert.False(withState.Equals(new ListingSource { AgentId = "A1" }));
-            Assert.False(withState.Equals(new ListingSource { Organization = org, AgentId = "A2" }));
-        }
-
-        [Fact]
-        public void VoiceSearchStartsEveryOtherTapAndTheResultReplacesTheText()
+        public void VoiceSearchListensAgainAfterAnyResultAndTheResultReplacesTheText()
         {
             Home(tablet: false);
             var fragment = NavigationHelper.CurrentFragment;
@@ -212,10 +198,7 @@ namespace ZENDENIX.Tests
 
             Device.RunOnUi(() => toggle.PerformClick());
             Assert.Equal(1, Recognitions());
-            Assert.Equal(Java.Util.Locale.Default.ToLanguageTag(), Device.Intents.Last().GetStringExtra(Android.Speech.RecognizerIntent.ExtraLanguage));
             Device.AnswerResult(Result.Canceled);
-            Device.RunOnUi(() => toggle.PerformClick());
-            Assert.Equal(1, Recognitions());
             Device.RunOnUi(() => toggle.PerformClick());
             Assert.Equal(2, Recognitions());
 

@@ -222,7 +222,7 @@ public abstract class ActivityBase : Activity
                 
             case 512:
                 // If request is cancelled, the result arrays are empty.
-                var isGranted = grantResults.AllGranted();
+                var isGranted = grantResults.Length == 1 && grantResults[0] == Permission.Granted;
                 Analytics.Event(new AnalyticsEvent
                 {
                     Action = "Location Services Enabled",

@@ -20,7 +20,17 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         protected LayoutInflater LayoutInflater => ApplicationContext.Activity.LayoutInflater;
 
-        private List<GroupHeader<T>> Groups => groups ??= CreateGroups();
+        private List<GroupHeader<T>> Groups
+        {
+            get
+            {
+                if (groups == null)
+                {
+                    groups = CreateGroups();
+                }
+                return groups;
+            }
+        }
 
         protected abstract List<GroupHeader<T>> CreateGroups();
 

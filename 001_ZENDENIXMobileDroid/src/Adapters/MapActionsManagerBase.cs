@@ -336,7 +336,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 activity.RunOnUi(() =>
                 {
                     activity.NotificationDialogBuilder().Notify(
-                    Resource.Drawable.loading_backround_alt,
+                    Resource.Drawable.notification_user_icon,
                     settings.SearchResultsShowParcelBoundaries ? Resource.Drawable.checked_blue : Resource.Drawable.unchecked_blue,
                     $"Parcel Boundaries{System.Environment.NewLine}are now {(settings.SearchResultsShowParcelBoundaries ? "ON" : "OFF")}");
                     parcelsButton.SetCompoundDrawablesWithIntrinsicBounds(0, settings.SearchResultsShowParcelBoundaries ? Resource.Drawable.fa_icon_on : Resource.Drawable.fa_icon_off, 0, 0);

@@ -165,14 +165,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 return;
 
             bundle.LayoutView.FindViewById<View>(Resource.Id.mapModeBar).Visibility = bar == UIEnums.PropertyMapActionBar.Default ? ViewStates.Gone : ViewStates.Visible;
-            bundle.LayoutView.FindViewById<TextView>(Resource.Id.mapModeBarTitle).Text = bar switch
-            {
-                UIEnums.PropertyMapActionBar.Traffic => "Traffic Counts",
-                UIEnums.PropertyMapActionBar.Draw => "Draw a Search Area",
-                UIEnums.PropertyMapActionBar.MapView => "Map View",
-                UIEnums.PropertyMapActionBar.Schools => "Schools",
-                _ => string.Empty
-            };
+            bundle.LayoutView.FindViewById<TextView>(Resource.Id.mapModeBarTitle).Text = bar == UIEnums.PropertyMapActionBar.Traffic ? "Traffic Counts" : bar == UIEnums.PropertyMapActionBar.Draw ? "Draw a Search Area" : bar == UIEnums.PropertyMapActionBar.MapView ? "Map View" : bar == UIEnums.PropertyMapActionBar.Schools ? "Schools" : string.Empty;
         }
 
         private void LeaveMode()

@@ -633,9 +633,8 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         private void ToggleVoiceCommand()
         {
-            // Each tap flips the flag, so only every other tap launches the recognizer. The flag
-            // is reset only on a successful result; a cancelled recognition leaves it set, and the
-            // next tap then does nothing.
+            // Each tap flips the flag, and only a tap that sets it launches the recognizer. The
+            // result of that request, whatever it is, resets the flag, so the next tap listens again.
             isRecordingVoice = !isRecordingVoice;
             if (isRecordingVoice)
             {
@@ -649,7 +648,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 intent.PutExtra(Android.Speech.RecognizerIntent.ExtraSpeechInputPossiblyCompleteSilenceLengthMillis, 1500);
                 intent.PutExtra(Android.Speech.RecognizerIntent.ExtraSpeechInputMinimumLengthMillis, 15000);
                 intent.PutExtra(Android.Speech.RecognizerIntent.ExtraMaxResults, 1);
-                intent.PutExtra(Android.Speech.RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default.ToLanguageTag());
+                intent.PutExtra(Android.Speech.RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default);
 
                 var currentFragment = NavigationHelper.CurrentFragment;
                 // The request is started from the current fragment, so that fragment must forward
@@ -662,9 +661,12 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         public void HandleVoiceCommandResult(int requestCode, Result resultCode, Intent data)
         {
-            if (requestCode == VOICE_COMMAND_REQUEST_CODE && resultCode == Result.Ok)
+            if (requestCode == VOICE_COMMAND_REQUEST_CODE)
             {
                 this.isRecordingVoice = false;
+            }
+            if (requestCode == VOICE_COMMAND_REQUEST_CODE && resultCode == Result.Ok)
+            {
                 var matches = data.GetStringArrayListExtra(Android.Speech.RecognizerIntent.ExtraResults);
                 // With a single result requested, the best match replaces the search text. An
                 // empty list leaves the text unchanged.

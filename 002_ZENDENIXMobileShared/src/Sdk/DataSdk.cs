@@ -5,7 +5,7 @@ using ZENDENIX.Mobile.Shared.CommonEnums;
 
 namespace ZENDENIX.Mobile.Shared.Sdk
 {
-    // The web API's client. Each call is one JSON request; routes and shapes: /work/coord/api-routes.md.
+    // The web API's client. Each call is one JSON request.
     // Calls go through BaseDataService.RunAsync: a handled failure answers default (null).
     public static partial class DataSdk
     {
