@@ -5,9 +5,6 @@ namespace ZENDENIX.Mobile.Droid
 {
 	public class CachedImageView : ImageView
 	{
-		public CachedImageView(Context context) : base(context)
-		{ }
-
 		public CachedImageView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{ }
 	}

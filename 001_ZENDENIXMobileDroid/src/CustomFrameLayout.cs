@@ -1,5 +1,4 @@
 using Android.Util;
-using Android.Views;
 using Android.Widget;
 
 namespace Android.Utilities
@@ -13,13 +12,5 @@ namespace Android.Utilities
 		{ }
 
 		public int MaxWidth { get; set; } = -1;
-
-		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
-		{
-			if (this.MaxWidth > -1 && MeasureSpec.GetSize(widthMeasureSpec) > this.MaxWidth)
-				widthMeasureSpec = MeasureSpec.MakeMeasureSpec(this.MaxWidth, MeasureSpecMode.AtMost);
-
-			base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
-		}
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using Android.Content.PM;
 using Android.Locations;
-using Android.OS;
-using Android.Runtime;
 using ZENDENIX.Mobile.Shared;
 using ZENDENIX.Mobile.Shared.Sdk;
 
@@ -64,18 +62,6 @@ namespace ZENDENIX.Mobile.Droid
 
 			LastLocation = point;
 			_ = messenger.PublishAsync(new LocationChangedMessage(this, point));
-		}
-
-		public void OnProviderDisabled(string provider)
-		{
-		}
-
-		public void OnProviderEnabled(string provider)
-		{
-		}
-
-		public void OnStatusChanged(string provider, [GeneratedEnum] Availability status, Bundle extras)
-		{
 		}
 	}
 }

@@ -14,18 +14,11 @@ namespace ZENDENIX.Mobile.Shared
             Converters = { new StringEnumConverter() }
         };
 
-        // Set by the host (the stand-in device's --api) before the app starts.
-        public static string ApiBaseUrlOverride { get; set; }
-
         public static string ApiBaseUrl { get; private set; } = DefaultApiBaseUrl;
 
         public static void Initialize(bool isAndroid)
         {
             var url = Environment.GetEnvironmentVariable("ZENDENIX_API_URL");
-            if (string.IsNullOrWhiteSpace(url))
-            {
-                url = ApiBaseUrlOverride;
-            }
             if (string.IsNullOrWhiteSpace(url))
             {
                 url = DefaultApiBaseUrl;

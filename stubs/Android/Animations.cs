@@ -13,7 +13,6 @@ public partial class Animation : Java.Lang.Object
     public event EventHandler<AnimationEndEventArgs> AnimationEnd;
     public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { }
     protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
-    public virtual bool WillChangeBounds() => true;
 
     internal virtual void Run(View view)
     {

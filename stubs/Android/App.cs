@@ -106,7 +106,7 @@ public partial class Activity : ContextThemeWrapper
     }
 
     public virtual void Finish() => Device.Finish(this);
-    public override void StartActivity(Intent intent) => Device.Launch(this, intent, -1);
+    public void StartActivity(Intent intent) => Device.Launch(this, intent, -1);
     public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.Launch(this, intent, requestCode);
     public void RequestPermissions(string[] permissions, int requestCode) => Device.RequestPermissions(this, permissions, requestCode);
     public bool ShouldShowRequestPermissionRationale(string permission) => false;

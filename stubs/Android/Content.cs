@@ -30,7 +30,6 @@ public abstract partial class Context : Java.Lang.Object
     public virtual Java.IO.File FilesDir => Device.Dir("files");
     public virtual Java.IO.File GetExternalFilesDir(string type) => Device.Dir(Path.Combine("external/files", type ?? string.Empty));
     public virtual Java.Lang.Object GetSystemService(string name) => name == LayoutInflaterService ? LayoutInflater.From(this) : Device.SystemService(name);
-    public virtual void StartActivity(Intent intent) => Device.Launch(null, intent, -1);
     public virtual void GrantUriPermission(string toPackage, Android.Net.Uri uri, ActivityFlags modeFlags) { }
     public Permission CheckSelfPermission(string permission) => Device.Granted(permission) ? Permission.Granted : Permission.Denied;
 }
@@ -186,11 +185,11 @@ public partial class Intent : Java.Lang.Object, IParcelable
 public partial class ClipData : Java.Lang.Object
 {
     readonly List<Item> items = new List<Item>();
-    public ClipData(string label, string[] mimeTypes, Item item) => this.items.Add(item);
+    ClipData(Item item) => this.items.Add(item);
     public int ItemCount => this.items.Count;
     public Item GetItemAt(int index) => this.items[index];
     public void AddItem(Item item) => this.items.Add(item);
-    public static ClipData NewRawUri(string label, Android.Net.Uri uri) => new ClipData(label, null, new Item(uri));
+    public static ClipData NewRawUri(string label, Android.Net.Uri uri) => new ClipData(new Item(uri));
 
     public partial class Item(Android.Net.Uri uri) : Java.Lang.Object
     {

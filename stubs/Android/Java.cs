@@ -32,7 +32,6 @@ public partial class Class(Type type) : Object
 
 public partial interface ICharSequence : IJavaObject, IEnumerable<char>
 {
-    int Length();
     string ToString();
 }
 
@@ -40,7 +39,6 @@ public partial class String : Object, ICharSequence, IComparable
 {
     readonly string value;
     public String(string value) => this.value = value ?? string.Empty;
-    public int Length() => this.value.Length;
     public override string ToString() => this.value;
     public override bool Equals(object obj) => obj is String s && s.value == this.value;
     public override int GetHashCode() => this.value.GetHashCode();
@@ -59,7 +57,6 @@ public partial class Throwable : global::System.Exception, IJavaObject, IDisposa
 
 public partial class Exception : Throwable
 {
-    public Exception() { }
     public Exception(string message) : base(message) { }
 }
 

@@ -14,7 +14,7 @@ using Android.Util;
 
 namespace Android.Views;
 
-public partial class ViewGroup : View, IViewParent, IViewManager
+public partial class ViewGroup : View, IViewParent
 {
     internal readonly List<View> Children = new List<View>();
     public ViewGroup(Context context) : base(context) { }
@@ -23,7 +23,6 @@ public partial class ViewGroup : View, IViewParent, IViewManager
     public int ChildCount => this.Children.Count;
     public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
     public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
-    IViewParent IViewParent.Parent => this.Parent;
     public View GetChildAt(int index) => index >= 0 && index < this.Children.Count ? this.Children[index] : null;
     public int IndexOfChild(View child) => this.Children.IndexOf(child);
     public virtual void AddView(View child) => this.AddView(child, -1, child.LayoutParameters);
@@ -47,7 +46,6 @@ public partial class ViewGroup : View, IViewParent, IViewManager
 
     protected virtual LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
     internal virtual LayoutParams ConvertLayoutParams(LayoutParams p) => p;
-    public void UpdateViewLayout(View view, LayoutParams @params) => view.LayoutParameters = @params;
 
     public virtual void RemoveView(View view)
     {
@@ -69,8 +67,6 @@ public partial class ViewGroup : View, IViewParent, IViewManager
     {
         while (this.Children.Count > 0) this.RemoveViewAt(this.Children.Count - 1);
     }
-
-    public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
 
     public partial class LayoutParams : Java.Lang.Object
     {
@@ -304,7 +300,7 @@ public partial class Window : Java.Lang.Object
 
 public partial class WindowManagerLayoutParams() : ViewGroup.LayoutParams(MatchParent, MatchParent);
 
-public partial interface IWindowManager : IViewManager
+public partial interface IWindowManager : IJavaObject
 {
     Display DefaultDisplay { get; }
 }
@@ -313,9 +309,6 @@ public sealed partial class WindowManager : Java.Lang.Object, IWindowManager
 {
     internal static readonly WindowManager Instance = new WindowManager();
     public Display DefaultDisplay { get; } = new Display();
-    public void AddView(View view, ViewGroup.LayoutParams @params) { }
-    public void RemoveView(View view) { }
-    public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params) { }
 }
 
 public partial class Display : Java.Lang.Object

@@ -63,17 +63,12 @@ public partial class ArrayAdapter<T>(Context context, int textViewResourceId, IL
 public partial interface IExpandableListAdapter : IJavaObject
 {
     int GroupCount { get; }
-    bool HasStableIds { get; }
-    bool IsEmpty { get; }
     int GetChildrenCount(int groupPosition);
     Java.Lang.Object GetGroup(int groupPosition);
-    Java.Lang.Object GetChild(int groupPosition, int childPosition);
     long GetGroupId(int groupPosition);
     long GetChildId(int groupPosition, int childPosition);
     View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
     View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
-    bool IsChildSelectable(int groupPosition, int childPosition);
-    bool AreAllItemsEnabled();
     void OnGroupExpanded(int groupPosition);
     void OnGroupCollapsed(int groupPosition);
     void RegisterDataSetObserver(DataSetObserver observer);
@@ -86,17 +81,12 @@ public abstract partial class BaseExpandableListAdapter : Java.Lang.Object, IExp
     protected BaseExpandableListAdapter() { }
     protected BaseExpandableListAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     public abstract int GroupCount { get; }
-    public abstract bool HasStableIds { get; }
-    public virtual bool IsEmpty => this.GroupCount == 0;
     public abstract int GetChildrenCount(int groupPosition);
     public abstract Java.Lang.Object GetGroup(int groupPosition);
-    public abstract Java.Lang.Object GetChild(int groupPosition, int childPosition);
     public abstract long GetGroupId(int groupPosition);
     public abstract long GetChildId(int groupPosition, int childPosition);
     public abstract View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
     public abstract View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
-    public abstract bool IsChildSelectable(int groupPosition, int childPosition);
-    public virtual bool AreAllItemsEnabled() => true;
     public virtual void OnGroupExpanded(int groupPosition) { }
     public virtual void OnGroupCollapsed(int groupPosition) { }
     public virtual void RegisterDataSetObserver(DataSetObserver observer) => this.observers.Add(observer);

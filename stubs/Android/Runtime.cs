@@ -169,21 +169,14 @@ namespace Javax.Net.Ssl
 {
     public partial class SSLException : Java.IO.IOException
     {
-        public SSLException() { }
         public SSLException(string message) : base(message) { }
     }
 
     public partial class SSLHandshakeException(string message) : SSLException(message);
 
-    public partial class SSLPeerUnverifiedException : SSLException
-    {
-        public SSLPeerUnverifiedException() { }
-    }
+    public partial class SSLPeerUnverifiedException(string message) : SSLException(message);
 
-    public partial class SSLProtocolException : SSLException
-    {
-        public SSLProtocolException() { }
-    }
+    public partial class SSLProtocolException(string message) : SSLException(message);
 }
 
 namespace Java.IO
@@ -197,7 +190,6 @@ namespace Java.IO
 
     public partial class IOException : Java.Lang.Exception
     {
-        public IOException() { }
         public IOException(string message) : base(message) { }
     }
 

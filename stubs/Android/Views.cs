@@ -33,18 +33,7 @@ public partial class MotionEvent(MotionEventActions action, float x, float y) : 
     public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
 }
 
-public partial interface IViewParent : IJavaObject
-{
-    IViewParent Parent { get; }
-    void RequestDisallowInterceptTouchEvent(bool disallowIntercept);
-}
-
-public partial interface IViewManager : IJavaObject
-{
-    void AddView(View view, ViewGroup.LayoutParams @params);
-    void RemoveView(View view);
-    void UpdateViewLayout(View view, ViewGroup.LayoutParams @params);
-}
+public partial interface IViewParent : IJavaObject { }
 
 public partial class ContextThemeWrapper : ContextWrapper
 {
@@ -160,7 +149,6 @@ public partial class View : Java.Lang.Object
     protected virtual void OnDetachedFromWindow() { }
     protected virtual void OnFinishInflate() { }
     internal void FinishInflate() => this.OnFinishInflate();
-    protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
     public void SetTag(int key, Java.Lang.Object tag) => (this.keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
     public Java.Lang.Object GetTag(int key) => this.keyedTags != null && this.keyedTags.TryGetValue(key, out var v) ? v : null;
     public void SetPadding(int left, int top, int right, int bottom) { }
@@ -220,16 +208,10 @@ public partial class View : Java.Lang.Object
         public ScrollChangeEventArgs(int scrollX, int scrollY, int oldScrollX, int oldScrollY) { }
     }
 
-    public static partial class MeasureSpec
-    {
-        public static int GetSize(int measureSpec) => measureSpec & 0x3fffffff;
-        public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3fffffff) | (int)mode;
-    }
     public virtual void SetBackgroundColor(Color color) { }
     public Bitmap DrawingCache => this.DrawingCacheEnabled ? Bitmap.CreateBitmap(Math.Max(1, this.Width), Math.Max(1, this.Height), Bitmap.Config.Argb8888) : null;
 }
 
-public enum MeasureSpecMode { AtMost = int.MinValue }
 public partial interface IBinder : IJavaObject { }
 public partial class Binder : Java.Lang.Object, IBinder { }
 

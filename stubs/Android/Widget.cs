@@ -73,7 +73,6 @@ public partial class EditText : TextView
 
 public partial class Button : TextView
 {
-    public Button(Context context) : base(context) => this.Clickable = true;
     public Button(Context context, IAttributeSet attrs) : base(context, attrs) => this.Clickable = true;
 }
 
@@ -126,7 +125,6 @@ public partial class CheckBox(Context context, IAttributeSet attrs) : CompoundBu
 
 public partial class ImageView : View
 {
-    public ImageView(Context context) : base(context) { }
     public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     public int ImageResource { get; private set; }
     public virtual void SetImageResource(int resId) => this.ImageResource = resId;

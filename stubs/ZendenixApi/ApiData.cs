@@ -23,7 +23,6 @@ namespace ZendenixApi
 
     public class ApiProfile
     {
-        public long UserId { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public string PrimaryEmailAddress { get; set; }
@@ -93,7 +92,6 @@ namespace ZendenixApi
         public int? Bedrooms { get; set; }
         public decimal? Bathrooms { get; set; }
         public int? SquareFeet { get; set; }
-        [JsonExtensionData] public Dictionary<string, JsonElement> Facts { get; set; }
     }
 
     public class ApiSchool
@@ -102,7 +100,6 @@ namespace ZendenixApi
         public string Name { get; set; }
         public string Level { get; set; }
         public GeoPoint Location { get; set; }
-        [JsonExtensionData] public Dictionary<string, JsonElement> Facts { get; set; }
     }
 
     public class ApiTrafficCount

@@ -14,8 +14,6 @@ namespace ZendenixApi
         public List<ApiProperty> Properties { get; set; } = new List<ApiProperty>();
         public List<ApiSchool> Schools { get; set; } = new List<ApiSchool>();
         public List<ApiTrafficCount> TrafficCounts { get; set; } = new List<ApiTrafficCount>();
-        // file name → text contents, served at api/files/{name}
-        public Dictionary<string, string> Files { get; set; } = new Dictionary<string, string>();
 
         [JsonIgnore] public Dictionary<string, ApiSession> Sessions { get; } = new Dictionary<string, ApiSession>();
         [JsonIgnore] public List<ApiReportRequest> Reports { get; } = new List<ApiReportRequest>();

@@ -67,7 +67,6 @@ namespace ZendenixApi
                 lock (state)
                 {
                     var user = state.User(http);
-                    profile.UserId = user.Profile.UserId;
                     profile.PrimaryEmailAddress = user.Profile.PrimaryEmailAddress;
                     profile.UnlimitedDevices = user.Profile.UnlimitedDevices;
                     profile.HasMlsOfficeBrokerOptInVotes = user.Profile.HasMlsOfficeBrokerOptInVotes;

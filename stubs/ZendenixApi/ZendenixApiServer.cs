@@ -38,15 +38,6 @@ namespace ZendenixApi
             State = state;
 
             AuthEndpoints.MapSignIn(app);
-            app.MapGet("/api/files/{name}", (string name) =>
-            {
-                lock (state)
-                {
-                    return state.Files.TryGetValue(name, out var text)
-                        ? Results.File(System.Text.Encoding.UTF8.GetBytes(text), name.EndsWith(".pdf") ? "application/pdf" : "application/octet-stream", name)
-                        : Results.NotFound();
-                }
-            });
             var api = app.MapGroup("/api").AddEndpointFilter(async (context, next) =>
             {
                 var session = Authorize(state, context.HttpContext);

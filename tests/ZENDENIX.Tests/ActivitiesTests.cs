@@ -136,17 +136,17 @@ namespace ZENDENIX.Tests
         }
 
         [Fact]
-        public void WelcomeGuidePagesFollowTheIndicatorAndAreReleasedOnClose()
+        public void WelcomeGuideShowsItsPagesAndReleasesThemOnClose()
         {
             TestHost.Start(tablet: false);
             var intent = new Intent(AndroidDevice.Top, typeof(WelcomeActivity)).PutExtra(WelcomeActivity.EXTRA_SOURCE, "Settings");
             AndroidDevice.RunOnUi(() => AndroidDevice.Top.StartActivity(intent));
             var pager = (ViewPager)AndroidDevice.Find("pager");
-            var indicator = (CirclePageIndicator)AndroidDevice.Find("circlePageIndicator");
-            Assert.Equal(3, indicator.PageCount);
+            Assert.Contains("page 1/3", AndroidDevice.Dump());
 
-            pager.CurrentItem = 2;
-            Assert.Equal(2, indicator.CurrentPage);
+            AndroidDevice.RunOnUi(() => pager.CurrentItem = 2);
+            Assert.Contains("page 3/3", AndroidDevice.Dump());
+            Assert.Contains("Save and Share", AndroidDevice.Dump());
             var analytics = (AnalyticsService)ServiceLocator.Get<IAnalyticsService>();
             Assert.Contains(analytics.Events, e => e.Action == "Welcome Guide Viewed" && e.Attributes["Source"] == "Settings");
 
@@ -166,13 +166,10 @@ namespace ZENDENIX.Tests
             AndroidDevice.RunOnUi(() => AndroidDevice.Top.StartActivity(intent));
 
             Assert.Equal("FAQs", ((TextView)AndroidDevice.Find("tvTitle")).Text);
-            var text = (Android.Text.ISpannable)((TextView)AndroidDevice.Find("tvText")).TextFormatted;
-            Assert.Contains("Call support", text.ToString());
-            var link = Assert.Single(text.GetSpans(0, text.Length(), Java.Lang.Class.FromType(typeof(Android.Text.Style.URLSpan))).Cast<Android.Text.Style.URLSpan>());
+            var text = (Android.Text.SpannableString)((TextView)AndroidDevice.Find("tvText")).TextFormatted;
+            var link = Assert.IsType<NoUnderlineUrlSpan>(Assert.Single(text.GetSpans(0, text.Length(), null)));
             Assert.Equal("tel:5550100", link.URL);
-            var paint = new Android.Text.TextPaint { UnderlineText = true };
-            link.UpdateDrawState(paint);
-            Assert.False(paint.UnderlineText);
+            Assert.Equal("support", text.ToString().Substring(text.GetSpanStart(link), text.GetSpanEnd(link) - text.GetSpanStart(link)));
             Assert.Contains(((AnalyticsService)ServiceLocator.Get<IAnalyticsService>()).Events, e => e.Action == "Info Viewed" && e.Attributes["Title"] == "FAQs");
 
             AndroidDevice.Tap("btnBack");
@@ -198,11 +195,6 @@ namespace ZENDENIX.Tests
             Answer(515, Permission.Granted);
             Assert.Contains(AndroidDevice.Intents, i => i.Action == "android.intent.action.INSERT" && i.GetStringExtra("name") == "ZENDENIX Help Desk");
 
-            PermissionRequestData.PropertyAddress = "1 Main St";
-            PermissionRequestData.PlatMapUrl = TestHost.ApiUrl + "api/files/plat-map.pdf";
-            Answer(522, Permission.Granted);
-            Assert.True(TestHost.WaitFor(() => AndroidDevice.Intents.Any(i => i.Action == Intent.ActionChooser)));
-
             LinkThisDevice("agent@example.com");
             SignIn("agent@example.com");
             Assert.True(TestHost.WaitFor(AtHome));
@@ -211,6 +203,10 @@ namespace ZENDENIX.Tests
                 TestHost.Api.ReportGenerationTime = TimeSpan.Zero;
             }
             var report = DataSdk.Reports.RequestReportAsync(new ReportRequestInputModel { PropertyId = 1001, ReportType = ReportType.Tenant }).Result;
+            PermissionRequestData.PropertyAddress = "1 Main St";
+            PermissionRequestData.PlatMapUrl = $"api/reports/{report.ReportId}/file";
+            Answer(522, Permission.Granted);
+            Assert.True(TestHost.WaitFor(() => AndroidDevice.Intents.Any(i => i.Action == Intent.ActionChooser)));
             var sent = AndroidDevice.Intents.Count;
             ReportHelper.AddToQueue(new PropertySearchDetailViewModel { PropertyId = 1001 }, ReportType.Tenant, report.ReportId.Value);
             Assert.True(TestHost.WaitFor(() => AndroidDevice.Intents.Count > sent && AndroidDevice.Intents.Last().Action == Intent.ActionChooser));

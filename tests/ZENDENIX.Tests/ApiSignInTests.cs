@@ -121,9 +121,9 @@ namespace ZENDENIX.Tests
         {
             TestHost.Start(tablet: false);
 
-            Assert.True(BaseDataService.HandleException(new Java.Net.UnknownHostException()));
+            Assert.True(BaseDataService.HandleException(new Java.Net.UnknownHostException("host")));
             Assert.True(BaseDataService.HandleException(new Javax.Net.Ssl.SSLHandshakeException("handshake")));
-            Assert.True(BaseDataService.HandleException(new Java.IO.IOException()));
+            Assert.True(BaseDataService.HandleException(new Java.IO.IOException("io")));
             Assert.False(BaseDataService.HandleException(new InvalidOperationException()));
 
             AndroidDevice.Online = false;

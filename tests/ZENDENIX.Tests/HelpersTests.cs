@@ -3,8 +3,6 @@ using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -153,11 +151,16 @@ namespace ZENDENIX.Tests
         public void ServedFileIsDownloadedCachedAndOpened()
         {
             StartWith(Intent.ActionView);
-            ContentHelper.DownloadAndOpenUri(Android.Net.Uri.Parse(TestHost.ApiUrl + "api/files/plat-map.pdf"), "plat-map.pdf", HttpAcceptValue.Pdf);
+            ApiSignInTests.LinkThisDevice("agent@example.com");
+            ApiSignInTests.SignIn("agent@example.com");
+            Assert.True(TestHost.WaitFor(ApiSignInTests.AtHome));
+            TestHost.Api.ReportGenerationTime = TimeSpan.Zero;
+            var report = DataSdk.Reports.RequestReportAsync(new ReportRequestInputModel { PropertyId = 1001, ReportType = ReportType.Tenant }).Result;
+            ContentHelper.DownloadAndOpenUri(Android.Net.Uri.Parse($"api/reports/{report.ReportId}/file"), "report.pdf", HttpAcceptValue.Pdf);
             Assert.True(TestHost.WaitFor(() => AndroidDevice.Intents.Count > 0 && AndroidDevice.Dialogs.Count == 0));
-            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(DirectoryCatalog.Current.FileCacheDirectory, "plat-map.pdf")));
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(DirectoryCatalog.Current.FileCacheDirectory, "report.pdf")));
 
-            ContentHelper.DownloadAndOpenUri(Android.Net.Uri.Parse(TestHost.ApiUrl + "api/files/missing.pdf"), "missing.pdf", HttpAcceptValue.Pdf);
+            ContentHelper.DownloadAndOpenUri(Android.Net.Uri.Parse("api/reports/0/file"), "missing.pdf", HttpAcceptValue.Pdf);
             Assert.True(Toasted("Error downloading file"));
             Assert.False(ContentHelper.FileExists(DirectoryCatalog.Current.FileCacheDirectory, "missing.pdf"));
         }
@@ -261,15 +264,22 @@ namespace ZENDENIX.Tests
             Assert.Empty(AndroidDevice.Dialogs);
         }
 
+        // The app's assembly loaded anew, as a new start of the app's process does.
+        static string DeviceIdOfANewStart() => (string)new System.Runtime.Loader.AssemblyLoadContext(null, true)
+            .LoadFromAssemblyPath(typeof(DeviceHelper).Assembly.Location).GetType(typeof(DeviceHelper).FullName).GetProperty("DeviceId").GetValue(null);
+
         [Fact]
         public void DevicePackageAndScreenInfoComeFromTheDevice()
         {
             TestHost.Start();
-            var hash = SHA256.HashData(Encoding.UTF8.GetBytes(AndroidDevice.AndroidId));
-            Assert.Equal(BitConverter.ToInt32(hash, 0).ToString(), DeviceHelper.DeviceId);
-            Assert.False(string.IsNullOrEmpty(DeviceHelper.DeviceName));
-            Assert.Contains($"v{PackageHelper.VersionName} ({PackageHelper.VersionCode})", PackageHelper.BuildInformation);
-            Assert.NotEqual(DateTime.MinValue, PackageHelper.InstallDate);
+            var id = DeviceIdOfANewStart();
+            TestHost.Start(beforeStart: () => AndroidDevice.AndroidId = "0123456789abcdef");
+            Assert.NotEqual(id, DeviceIdOfANewStart());
+            TestHost.Start();
+            Assert.Equal(id, DeviceIdOfANewStart());
+            Assert.Equal("StandIn Tab", DeviceHelper.DeviceName);
+            Assert.StartsWith("v5.14 (514)", PackageHelper.BuildInformation);
+            Assert.Equal(AndroidDevice.InstallTime, PackageHelper.InstallDate);
             Assert.True(ScreenHelper.IsTablet && ScreenHelper.IsLandscape);
             Assert.Equal(ScreenHelper.DpToPixels(8), ScreenHelper.DefaultPadding);
 

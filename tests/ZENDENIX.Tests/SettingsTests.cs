@@ -188,7 +188,7 @@ namespace ZENDENIX.Tests
             var fragment = NavigationHelper.CurrentFragment;
             var layout = new LinearLayout(Device.Top);
             var text = new EditText(Device.Top) { Id = Resource.Id.SearchText, Text = "old" };
-            var toggle = new CachedImageView(Device.Top) { Id = Resource.Id.VoiceToggle };
+            var toggle = new CachedImageView(Device.Top, null) { Id = Resource.Id.VoiceToggle };
             layout.AddView(text);
             layout.AddView(toggle);
             var builder = new VoiceRecordingBuilder(layout);

@@ -48,15 +48,9 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         public override Java.Lang.Object GetGroup(int groupPosition) => Groups[groupPosition].Title;
 
-        public override Java.Lang.Object GetChild(int groupPosition, int childPosition) => null;
-
         public override long GetGroupId(int groupPosition) => groupPosition;
 
         public override long GetChildId(int groupPosition, int childPosition) => childPosition;
-
-        public override bool HasStableIds => false;
-
-        public override bool IsChildSelectable(int groupPosition, int childPosition) => true;
 
         public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent)
         {

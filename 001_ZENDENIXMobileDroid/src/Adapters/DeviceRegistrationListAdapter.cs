@@ -30,19 +30,13 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         public override int GroupCount => 2;
 
-        public override bool HasStableIds => false;
-
         public override int GetChildrenCount(int groupPosition) => GetDevices(groupPosition).Count;
 
         public override Java.Lang.Object GetGroup(int groupPosition) => null;
 
-        public override Java.Lang.Object GetChild(int groupPosition, int childPosition) => null;
-
         public override long GetGroupId(int groupPosition) => groupPosition;
 
         public override long GetChildId(int groupPosition, int childPosition) => childPosition;
-
-        public override bool IsChildSelectable(int groupPosition, int childPosition) => true;
 
         public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
         {

@@ -41,10 +41,5 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 layoutParams.BottomMargin = margin;
             view.LayoutParameters = layoutParams;
         }
-
-        public override bool WillChangeBounds()
-        {
-            return true;
-        }
     }
 }

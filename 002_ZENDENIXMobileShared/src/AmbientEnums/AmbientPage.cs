@@ -2,7 +2,5 @@ namespace ZENDENIX.Mobile.Shared.AmbientEnums
 {
     public enum AmbientPage
     {
-        Properties,
-        Schools
     }
 }

@@ -9,8 +9,6 @@ namespace ZENDENIX.Mobile.Shared
 
         void Unsubscribe(TinyMessageSubscriptionToken token);
 
-        void Publish<TMessage>(TMessage message) where TMessage : class, ITinyMessage;
-
         Task PublishAsync<TMessage>(TMessage message) where TMessage : class, ITinyMessage;
     }
 }

@@ -31,7 +31,7 @@ namespace ZENDENIX.Mobile.Shared
 
         // Delivered to subscribers of the message's type (or a base type), in subscription order.
         // A failing subscriber does not stop delivery to the others.
-        public void Publish<TMessage>(TMessage message) where TMessage : class, ITinyMessage
+        void Publish<TMessage>(TMessage message) where TMessage : class, ITinyMessage
         {
             List<Action<ITinyMessage>> targets;
             lock (sync)

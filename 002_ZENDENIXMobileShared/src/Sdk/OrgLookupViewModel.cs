@@ -6,8 +6,6 @@ namespace ZENDENIX.Mobile.Shared.Sdk
 
         public string Name { get; set; }
 
-        public string Code { get; set; }
-
         public override bool Equals(object obj)
         {
             return obj is OrgLookupViewModel other && other.Id == Id;

@@ -4,8 +4,6 @@ namespace ZENDENIX.Mobile.Shared.Sdk
 {
     public class UserProfileViewModel
     {
-        public long UserId { get; set; }
-
         public string FirstName { get; set; }
 
         public string LastName { get; set; }
@@ -13,10 +11,6 @@ namespace ZENDENIX.Mobile.Shared.Sdk
         public string PrimaryEmailAddress { get; set; }
 
         public string PhoneNumber { get; set; }
-
-        public string PhotoUrl { get; set; }
-
-        public string LogoUrl { get; set; }
 
         public bool UnlimitedDevices { get; set; }
 

@@ -21,7 +21,6 @@ public partial class ConnectException(string message) : SocketException(message)
 
 public partial class UnknownHostException : Java.IO.IOException
 {
-    public UnknownHostException() { }
     public UnknownHostException(string message) : base(message) { }
 }
 
@@ -29,17 +28,11 @@ public partial class InterruptedIOException(string message) : Java.IO.IOExceptio
 
 public partial class InetAddress : Java.Lang.Object
 {
-    InetAddress(string host) => this.HostName = host;
-    public string HostName { get; }
-    public string HostAddress => this.HostName == "localhost" ? "127.0.0.1" : "10.0.2.2";
-
     public static InetAddress GetByName(string host)
     {
         if (!global::Android.Host.Device.Online) throw new UnknownHostException("Unable to resolve host \"" + host + "\": No address associated with hostname");
-        return new InetAddress(host);
+        return new InetAddress();
     }
-
-    public override string ToString() => this.HostName + "/" + this.HostAddress;
 }
 
 public partial class SocketTimeoutException(string message) : InterruptedIOException(message);

@@ -1,7 +1,6 @@
 // Stand-in for Mono.Android: Android.Locations (the device's position is a device setting; Device.SetLocation reaches the registered listeners).
 using System.Collections.Generic;
 using Android.Host;
-using Android.OS;
 using Android.Runtime;
 
 namespace Android.Locations;
@@ -12,16 +11,9 @@ public partial class Location(string provider) : Java.Lang.Object
     public double Longitude { get; set; }
 }
 
-public enum Availability
-{
-}
-
 public partial interface ILocationListener : IJavaObject
 {
     void OnLocationChanged(Location location);
-    void OnProviderDisabled(string provider);
-    void OnProviderEnabled(string provider);
-    void OnStatusChanged(string provider, [GeneratedEnum] Availability status, Bundle extras);
 }
 
 public partial class LocationManager : Java.Lang.Object

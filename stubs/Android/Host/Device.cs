@@ -42,7 +42,6 @@ public static partial class Device
     public static readonly List<Dialog> Dialogs = new List<Dialog>();
     public static readonly List<string> Toasts = new List<string>();
     public static readonly List<Intent> Intents = new List<Intent>();
-    public static readonly List<string> Log = new List<string>();
     public static event Action<double, double> LocationChanged;
     static readonly List<Activity> stack = new List<Activity>();
     static readonly HashSet<string> granted = new HashSet<string>();
@@ -164,9 +163,9 @@ public static partial class Device
                 {
                     Teardown(activity);
                 }
-                catch (System.Exception e)
+                catch (System.Exception)
                 {
-                    Log.Add("E/Device: reset: " + e.Message);
+                    // A failing teardown does not stop the reset.
                 }
             }
 
