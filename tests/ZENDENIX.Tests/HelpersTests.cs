@@ -195,6 +195,7 @@ namespace ZENDENIX.Tests
             var old = Make("old.jpg", 10);
             var recent = Make("album/new.PNG", 1);
             Make(".hidden.jpg", 0);
+            Make(".thumbnails/t.jpg", 0);
             Make("notes.txt", 0);
             Directory.CreateDirectory(Path.Combine(dir, "folder.jpg"));
             Assert.Equal(new[] { recent, old }, ContentHelper.GetImageFilesInPath(dir));
