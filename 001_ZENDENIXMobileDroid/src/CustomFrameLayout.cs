@@ -4,7 +4,7 @@ using Android.Widget;
 namespace Android.Utilities
 {
 	/// <summary>
-	/// A frame whose width is limited to MaxWidth pixels; -1 leaves it unlimited.
+	/// A frame that carries its dialog's width limit, MaxWidth pixels; -1 means none.
 	/// </summary>
 	public class CustomFrameLayout : FrameLayout
 	{
