@@ -217,7 +217,6 @@ namespace ZENDENIX.Mobile.Droid
         static byte[] ResizeExistingPhoto(string filePath, int? width = null, int? height = null)
         {
             var bytes = ContentHelper.GetBytes(ContentHelper.GetFileUri(filePath));
-            if (bytes == null) return null;
 
             var sizingOptions = new BitmapFactory.Options();
             var scaledBitMap = BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length, sizingOptions);

@@ -109,7 +109,7 @@ public partial class Activity : ContextThemeWrapper
     public override void StartActivity(Intent intent) => Device.Launch(this, intent, -1);
     public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.Launch(this, intent, requestCode);
     public void RequestPermissions(string[] permissions, int requestCode) => Device.RequestPermissions(this, permissions, requestCode);
-    public bool ShouldShowRequestPermissionRationale(string permission) => false;
+    public bool ShouldShowRequestPermissionRationale(string permission) => Device.DeniedBefore(permission);
     public void RunOnUiThread(Action action) => Device.RunOnUi(action);
 
     internal void PerformCreate(Bundle state)

@@ -82,12 +82,13 @@ public partial class Resources : Java.Lang.Object
     public string GetString(int id) => Unescape(this.Value(id, "string"));
     public string GetText(int id) => this.GetString(id);
     public bool GetBoolean(int id) => this.Value(id, "bool") == "true";
-    public float GetDimension(int id) => ToPixels(this.Value(id, "dimen"));
+    const int StatusBarHeight = 0x01050000; // the platform's dimen/status_bar_height, 24dp
+    public float GetDimension(int id) => ToPixels(id == StatusBarHeight ? "24dp" : this.Value(id, "dimen"));
     public int GetDimensionPixelSize(int id) => (int)Math.Round(this.GetDimension(id));
     internal string RawValue(string kind, string name) => this.values.TryGetValue(kind + "/" + name, out var v) ? this.Resolve(v) : null;
     internal string DimenValue(string name) => this.values.TryGetValue("dimen/" + name, out var v) ? this.Resolve(v) : "0";
     internal int ColorValue(int id) => ParseColor(this.Value(id, "color"));
-    public int GetIdentifier(string name, string defType, string defPackage) => defPackage == "android" ? 0 : Device.ResourceId(defType, name);
+    public int GetIdentifier(string name, string defType, string defPackage) => defPackage != "android" ? Device.ResourceId(defType, name) : name == "status_bar_height" && defType == "dimen" ? StatusBarHeight : 0;
 
     public string GetResourceName(int id)
     {

@@ -30,7 +30,6 @@ public partial class MotionEvent(MotionEventActions action, float x, float y) : 
     public float Y { get; } = y;
     public float GetX() => this.X;
     public float GetY() => this.Y;
-    public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
 }
 
 public partial interface IViewParent : IJavaObject

@@ -2,6 +2,7 @@
 // and takes typed commands, printing the screen after each. Not part of the app.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using Android.App;
 using AndroidDevice = Android.Host.Device;
@@ -60,6 +61,18 @@ while ((line = Console.ReadLine()) != null)
             case "item":
                 AndroidDevice.Item(parts[1], int.Parse(parts[2], CultureInfo.InvariantCulture));
                 break;
+            case "stroke":
+                AndroidDevice.Stroke(parts[1], parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',')).Select(p => ((float)Number(p[0]), (float)Number(p[1]))).ToArray());
+                break;
+            case "pan":
+                AndroidDevice.Pan(parts[1], Number(parts[2].Split(' ')[0]), Number(parts[2].Split(' ')[1]));
+                break;
+            case "drag":
+                AndroidDevice.DragMarker(parts[1], Number(parts[2].Split(' ')[0]), Number(parts[2].Split(' ')[1]));
+                break;
+            case "marker":
+                AndroidDevice.TapMarker(parts[1], parts[2]);
+                break;
             case "back":
                 AndroidDevice.Back();
                 break;
@@ -88,6 +101,8 @@ while ((line = Console.ReadLine()) != null)
     Settle();
     Console.WriteLine(AndroidDevice.Dump());
 }
+
+static double Number(string text) => double.Parse(text, CultureInfo.InvariantCulture);
 
 // Background work (API calls) gets a moment to finish before the screen is printed.
 static void Settle() => Thread.Sleep(700);

@@ -8,7 +8,7 @@ namespace ZendenixApi
 {
     public enum PropertyMode { Agent, Web }
 
-    public enum SignInStatus { Success, DeviceNotLinked, DeviceLimitExceeded }
+    public enum SignInStatus { Success, DeviceNotLinked }
 
     public class ApiUser
     {

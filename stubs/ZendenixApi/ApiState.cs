@@ -25,7 +25,6 @@ namespace ZendenixApi
         [JsonIgnore] public TimeSpan TokenLifetime { get; set; } = TimeSpan.FromHours(8);
         [JsonIgnore] public TimeSpan ReportGenerationTime { get; set; } = TimeSpan.FromSeconds(30);
         [JsonIgnore] public int DailyReportCap { get; set; } = 10;
-        [JsonIgnore] public int MaxLinkedDevices { get; set; } = 4;
 
         public static JsonSerializerOptions JsonOptions { get; } = CreateJsonOptions();
 

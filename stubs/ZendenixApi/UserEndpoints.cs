@@ -49,10 +49,6 @@ namespace ZendenixApi
                 {
                     var user = state.User(http);
                     var ids = new HashSet<string>(request.DeviceIds ?? new List<string>());
-                    if (!user.Profile.UnlimitedDevices && user.Devices.Count(d => ids.Contains(d.DeviceId)) > state.MaxLinkedDevices)
-                    {
-                        return Results.Ok(new { Status = SignInStatus.DeviceLimitExceeded });
-                    }
                     foreach (var device in user.Devices)
                     {
                         device.IsLinked = ids.Contains(device.DeviceId);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Android.Gms.Maps;
-using Android.Gms.Maps.Model;
 using Android.Views;
 using Android.Widget;
 using Xunit;
@@ -66,13 +65,6 @@ namespace ZENDENIX.Tests
                 action();
             }
         }
-
-        static void Swipe(float fromX, float toX) => Run(() =>
-        {
-            var view = Device.Find("compositeScrollView");
-            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, fromX, 100, 0));
-            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, toX, 100, 0));
-        });
 
         [Fact]
         public void RedirectBackAndBackHomeKeepTheHistory()
@@ -147,11 +139,11 @@ namespace ZENDENIX.Tests
 
             // Panning the map collapses it and offers a redo search; a right swipe from the edge
             // reopens it and a left swipe inside it collapses it.
-            Run(() => Map().Pan(new LatLng(33.46, -112.08)));
+            Device.Pan("mapView", 33.46, -112.08);
             Assert.True(Wait(() => !Shown("ambientFragmentId") && Shown("mapRedoSearchButton")));
-            Swipe(2, 400);
+            Device.Stroke("compositeScrollView", (2, 100), (400, 100));
             Assert.True(Wait(() => Shown("ambientFragmentId")));
-            Swipe(200, 0);
+            Device.Stroke("compositeScrollView", (200, 100), (0, 100));
             Assert.True(Wait(() => !Shown("ambientFragmentId")));
         }
 

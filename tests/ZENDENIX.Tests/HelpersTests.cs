@@ -59,17 +59,26 @@ namespace ZENDENIX.Tests
         }
 
         [Fact]
-        public void PhotoChoiceOpensTheCameraAndReadsItsResult()
+        public void CameraAskedAgainAfterADenialShowsTheRationaleAndItsPhotoIsResizedTo721Wide()
         {
-            StartWith(MediaStore.ActionImageCapture);
-            var file = AddPhotoHelper.GenerateTempPhotoFile();
-            AddPhotoHelper.ShowPhotoOrAlbumToast("Profile Photo", AddPhotoHelper.REQUEST_CODE_PROFILE_PHOTO, file);
-            AndroidDevice.Tap(Id.TakeNewPhoto);
+            TestHost.Start(tablet: false);
+            ApiSignInTests.LinkThisDevice("agent@example.com");
+            ApiSignInTests.SignIn("agent@example.com");
+            Assert.True(TestHost.WaitFor(ApiSignInTests.AtHome));
+            AndroidDevice.Tap("ambientSettingsButton");
+            AndroidDevice.Item("settingsList", 1);
+            AndroidDevice.GrantPermissions = false;
+            AndroidDevice.Tap("profileAddPhoto");
+            AndroidDevice.GrantPermissions = true;
+            AndroidDevice.Tap("profileAddPhoto");
+            Assert.Single(AndroidDevice.Toasts, t => t.Contains("needs this permission to take your profile photo"));
 
-            Assert.Empty(AndroidDevice.Dialogs);
-            Assert.Equal(MediaStore.ActionImageCapture, AndroidDevice.Intents.Last().Action);
-            Assert.True(AddPhotoHelper.ProcessCameraOrGalleryPhotoResult(Result.Ok, null, file).HasPhoto);
-            Assert.False(AddPhotoHelper.ProcessCameraOrGalleryPhotoResult(Result.Canceled, null, file).HasPhoto);
+            AndroidDevice.Tap(Id.TakeNewPhoto);
+            AndroidDevice.AnswerResult(Result.Ok);
+
+            var output = (Android.Net.Uri)AndroidDevice.Intents.Last().GetParcelableExtra(MediaStore.ExtraOutput);
+            using var photo = SKBitmap.Decode(AndroidDevice.Top.ContentResolver.OpenInputStream(output));
+            Assert.Equal(721, photo.Width);
         }
 
         [Fact]

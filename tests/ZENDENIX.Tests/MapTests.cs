@@ -67,13 +67,6 @@ namespace ZENDENIX.Tests
                 Map().MoveCamera(CameraUpdateFactory.ZoomTo(zoom));
         }
 
-        static void Stroke(params (MotionEventActions Action, float X, float Y)[] touches)
-        {
-            foreach (var t in touches)
-                lock (Device.UiLock)
-                    MapView.DispatchTouchEvent(MotionEvent.Obtain(0, 0, t.Action, t.X, t.Y, 0));
-        }
-
         internal static PropertyResultsFragmentBundle Data() => ((TabletAmbientCompositeFragment)NavigationHelper.CurrentFragment).FindFragmentByTag<TabletPropertyMapFragment>().Data;
 
         [Fact]
@@ -101,7 +94,7 @@ namespace ZENDENIX.Tests
             Assert.InRange(Map().CameraPosition.Zoom, 12f, 12.2f);
             Assert.Empty(Map().Circles);
 
-            Stroke((MotionEventActions.Down, 600, 300), (MotionEventActions.Move, 700, 300), (MotionEventActions.Move, 700, 400), (MotionEventActions.Up, 600, 400));
+            Device.Stroke("mapView", (600, 300), (700, 300), (700, 400), (600, 400));
             Assert.False(MapView.IsDrawingModeEnabled);
             Assert.True(Wait(() => Map().Polygons.Count == 1 && Data().SearchResponse.Criteria.Polygons?.Count == 1));
 
@@ -125,16 +118,16 @@ namespace ZENDENIX.Tests
             Assert.True(Wait(() => Map().Markers.Any(m => m.Title == 28500.ToString("N0"))));
             Assert.DoesNotContain(Map().Markers, m => m.Title == "137 N 1st St");
             Assert.False(Shown("mapHeaderOverlay") || Shown("mapFooterOverlay"));
-            lock (Device.UiLock)
-                Map().Pan(new Android.Gms.Maps.Model.LatLng(33.46, -112.08));
+            Device.TapMarker("mapView", 28500.ToString("N0"));
+            Assert.Contains(28500.ToString("N0") + " vehicles a day", ((TextView)Device.Find("mapTrafficCountDetails")).Text);
+            Device.Pan("mapView", 33.46, -112.08);
             Assert.False(Shown("mapRedoSearchButton"));
 
             Assert.True(Wait(() => Shown("mapModeBar")));
             Device.Tap("mapModeBarDone");
             Assert.True(Shown("mapHeaderOverlay") && Shown("mapFooterOverlay"));
             Assert.Equal(properties, Map().Markers.Count);
-            lock (Device.UiLock)
-                Map().Pan(new Android.Gms.Maps.Model.LatLng(33.45, -112.07));
+            Device.Pan("mapView", 33.45, -112.07);
             Assert.True(Shown("mapRedoSearchButton"));
         }
 
@@ -161,7 +154,7 @@ namespace ZENDENIX.Tests
             int properties = Map().Markers.Count;
             Zoom(13);
             Menu("mapActionsDrop");
-            Stroke((MotionEventActions.Down, 630, 390), (MotionEventActions.Move, 650, 390), (MotionEventActions.Move, 650, 410), (MotionEventActions.Up, 630, 410));
+            Device.Stroke("mapView", (630, 390), (650, 390), (650, 410), (630, 410));
             Assert.True(Wait(() => Map().Polygons.Count == 1 && Map().Markers.Count < properties));
 
             Menu("mapActionsRefresh");
@@ -262,9 +255,11 @@ namespace ZENDENIX.Tests
             Assert.True(Wait(() => Device.Find("map_actions_distance_apply_btn") != null));
             Device.Seek("map_action_distance_seekbar", 3);
             Assert.Equal("10 miles", ((TextView)Device.Find("map_actions_distance_seekbar_text")).Text);
+            Device.DragMarker("map_actions_distance_map", 33.4, -112.1);
             Device.Tap("map_actions_distance_apply_btn");
 
             Assert.True(Wait(() => Device.Find("mapActionsOpenButton") != null && Data().SearchResponse.Criteria.RadiusInMiles == 10 && Map().Circles.Count == 1));
+            Assert.Equal(33.4m, Data().SearchResponse.Criteria.Center.Latitude);
             Assert.Equal(10 * 1609.34, Map().Circles[0].Radius, 1);
         }
 

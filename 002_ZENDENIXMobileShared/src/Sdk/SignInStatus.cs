@@ -5,6 +5,5 @@ namespace ZENDENIX.Mobile.Shared.Sdk
         Success,
         InvalidCredentials,
         DeviceNotLinked,
-        DeviceLimitExceeded,
     }
 }

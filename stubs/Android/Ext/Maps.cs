@@ -1,6 +1,7 @@
 // Stand-in for Google Play Services Maps: Android.Gms.Maps (GoogleMap keeping camera, shapes and listeners; camera updates applied at once; Web-Mercator projection; MapView).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Android.Content;
 using Android.Gms.Maps.Model;
@@ -24,12 +25,12 @@ public static partial class MapsInitializer
 
 public partial class MapView(Context context, IAttributeSet attrs) : FrameLayout(context, attrs)
 {
-    GoogleMap map;
+    internal GoogleMap Map { get; private set; }
 
     public void GetMapAsync(IOnMapReadyCallback callback)
     {
-        this.map ??= new GoogleMap(this);
-        callback.OnMapReady(this.map);
+        this.Map ??= new GoogleMap(this);
+        callback.OnMapReady(this.Map);
     }
 
     public void OnCreate(Bundle savedInstanceState) { }
@@ -218,10 +219,24 @@ public partial class GoogleMap : Java.Lang.Object
         }
     }
 
-    public void Pan(LatLng target)
+    // What a user's finger does on the map (Android.Host.Device): a drag of the map, of the draggable marker, a tap on a marker.
+    internal void Pan(LatLng target)
     {
         if (this.UiSettings.ScrollGesturesEnabled) this.Move(CameraUpdateFactory.NewLatLng(target), OnCameraMoveStartedListener.ReasonGesture);
     }
+
+    internal void DragMarker(LatLng target)
+    {
+        var marker = this.Markers.First(m => m.Draggable);
+        marker.Position = target;
+        this.MarkerDragEnd?.Invoke(this, new MarkerDragEndEventArgs(marker));
+    }
+
+    internal void ClickMarker(string title) => this.MarkerClick?.Invoke(this, new MarkerClickEventArgs(this.Markers.First(m => m.Title == title)));
+
+    internal string Summary => string.Format(CultureInfo.InvariantCulture, "{0} zoom {1:0.#} at {2:0.####},{3:0.####}: {4} markers ({5}), {6} circles, {7} polygons, {8} overlays",
+        this.MapType == MapTypeSatellite ? "satellite" : this.MapType == MapTypeHybrid ? "hybrid" : "normal", this.CameraPosition.Zoom, this.CameraPosition.Target.Latitude, this.CameraPosition.Target.Longitude,
+        this.Markers.Count, string.Join("; ", this.Markers.Select(m => m.Title ?? "untitled")), this.Circles.Count, this.Polygons.Count, this.TileOverlays.Count);
 
     public static partial class OnCameraMoveStartedListener
     {
@@ -234,13 +249,13 @@ public partial class GoogleMap : Java.Lang.Object
         public int Reason { get; } = reason;
     }
 
-    public partial class MarkerClickEventArgs : EventArgs
+    public partial class MarkerClickEventArgs(Marker marker) : EventArgs
     {
-        public Marker Marker { get; }
+        public Marker Marker { get; } = marker;
     }
 
-    public partial class MarkerDragEndEventArgs : EventArgs
+    public partial class MarkerDragEndEventArgs(Marker marker) : EventArgs
     {
-        public Marker Marker { get; }
+        public Marker Marker { get; } = marker;
     }
 }

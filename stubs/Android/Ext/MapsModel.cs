@@ -136,7 +136,13 @@ public abstract partial class MapShape : Java.Lang.Object
 
 public partial class Marker : MapShape
 {
-    internal Marker(GoogleMap map, MarkerOptions options) : base(map, "m") => this.Position = options.Position ?? throw new Java.Lang.IllegalArgumentException("no position in marker options");
+    internal Marker(GoogleMap map, MarkerOptions options) : base(map, "m")
+    {
+        this.Position = options.Position ?? throw new Java.Lang.IllegalArgumentException("no position in marker options");
+        this.Draggable = options.IsDraggable;
+    }
+
+    internal bool Draggable { get; }
     public LatLng Position { get; set; }
     public string Title { get; set; }
     public void ShowInfoWindow() { }
@@ -155,7 +161,13 @@ public partial class MarkerOptions : Java.Lang.Object
 
     public MarkerOptions SetIcon(BitmapDescriptor icon) => this;
     public MarkerOptions SetAlpha(float alpha) => this;
-    public MarkerOptions Draggable(bool draggable) => this;
+    internal bool IsDraggable { get; private set; }
+
+    public MarkerOptions Draggable(bool draggable)
+    {
+        this.IsDraggable = draggable;
+        return this;
+    }
 }
 
 public partial class Circle : MapShape

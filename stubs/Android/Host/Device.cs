@@ -46,13 +46,14 @@ public static partial class Device
     public static event Action<double, double> LocationChanged;
     static readonly List<Activity> stack = new List<Activity>();
     static readonly HashSet<string> granted = new HashSet<string>();
+    static readonly HashSet<string> denied = new HashSet<string>();
     static readonly Dictionary<string, Java.Lang.Object> services = new Dictionary<string, Java.Lang.Object>();
     static readonly Queue<Action> pending = new Queue<Action>();
     static int depth;
     static int generation;
     static int uiDepth;
     static readonly Queue<Action> later = new Queue<Action>();
-    static (Activity Activity, int RequestCode, Fragment Fragment)? awaiting;
+    static (Activity Activity, int RequestCode, Fragment Fragment, Intent Intent)? awaiting;
     static int toastsSeen;
     static int intentsSeen;
     public static Assembly AppAssembly { get; private set; }
@@ -175,6 +176,7 @@ public static partial class Device
             Toasts.Clear();
             Intents.Clear();
             granted.Clear();
+            denied.Clear();
             services.Clear();
             pending.Clear();
             later.Clear();
@@ -256,7 +258,7 @@ public static partial class Device
             {
                 if (Resolve(intent) == null) throw new ActivityNotFoundException("No Activity found to handle " + intent);
                 Intents.Add(intent);
-                if (requestCode >= 0 && caller != null) awaiting = (caller, requestCode, fragment);
+                if (requestCode >= 0 && caller != null) awaiting = (caller, requestCode, fragment, intent);
             }
 
             return;
@@ -377,6 +379,7 @@ public static partial class Device
         if (awaiting is { } a)
         {
             awaiting = null;
+            if (result == Result.Ok && a.Intent.Action == Android.Provider.MediaStore.ActionImageCapture && a.Intent.GetParcelableExtra(Android.Provider.MediaStore.ExtraOutput) is Android.Net.Uri output) TakePhoto(LocalPath(output, false));
             DeliverResult(a.Activity, a.Fragment, a.RequestCode, result, data);
         }
     });
@@ -399,7 +402,12 @@ public static partial class Device
         {
             if (session != generation || activity.IsDestroyed) return;
             var results = permissions.Select(p => GrantPermissions ? Permission.Granted : Permission.Denied).ToArray();
-            foreach (var p in permissions) SetPermission(p, GrantPermissions);
+            foreach (var p in permissions)
+            {
+                SetPermission(p, GrantPermissions);
+                _ = GrantPermissions ? denied.Remove(p) : denied.Add(p);
+            }
+
             if (fragment != null) fragment.OnRequestPermissionsResult(requestCode, permissions, results);
             else activity.OnRequestPermissionsResult(requestCode, permissions, results);
         }));
@@ -408,6 +416,12 @@ public static partial class Device
     internal static bool Granted(string permission)
     {
         lock (UiLock) return granted.Contains(permission);
+    }
+
+    /// <summary>As Android: true for a permission that the user denied when asked before.</summary>
+    internal static bool DeniedBefore(string permission)
+    {
+        lock (UiLock) return denied.Contains(permission);
     }
 
     public static void SetPermission(string permission, bool isGranted)
@@ -475,7 +489,15 @@ public static partial class Device
         }
     }
 
-    internal static string LocalPath(Android.Net.Uri uri)
+    // The camera app's plain photo: a blank JPEG, wider than the app's 721 px.
+    static void TakePhoto(string path)
+    {
+        using var bitmap = new SkiaSharp.SKBitmap(1600, 1200);
+        bitmap.Erase(SkiaSharp.SKColors.White);
+        File.WriteAllBytes(path, bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 90).ToArray());
+    }
+
+    internal static string LocalPath(Android.Net.Uri uri, bool existing = true)
     {
         string path;
         switch (uri.Scheme)
@@ -494,7 +516,7 @@ public static partial class Device
                 throw new Java.IO.FileNotFoundException("No content provider: " + uri);
         }
 
-        if (!File.Exists(path)) throw new Java.IO.FileNotFoundException(uri + ": open failed: ENOENT (No such file or directory)");
+        if (existing && !File.Exists(path)) throw new Java.IO.FileNotFoundException(uri + ": open failed: ENOENT (No such file or directory)");
         return path;
     }
 

@@ -1,8 +1,10 @@
-// Stand-in for an Android device: what the user does on the screen (tap, type, check, seek, pick, list item, back) and what the screen shows (Dump).
+// Stand-in for an Android device: what the user does on the screen (tap, type, check, seek, pick, list item, touch stroke, map gestures, back) and what the screen shows (Dump).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Views;
 using Android.Widget;
 using AndroidX.ViewPager.Widget;
@@ -101,6 +103,22 @@ public static partial class Device
         }
     });
 
+    /// <summary>A finger on a view: down at the first point, moving through the middle ones, up at the last (view coordinates).</summary>
+    public static void Stroke(string idName, params (float X, float Y)[] points)
+    {
+        var view = Need(idName);
+        for (var i = 0; i < points.Length; i++)
+        {
+            var action = i == 0 ? MotionEventActions.Down : i == points.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
+            RunOnUi(() => view.DispatchTouchEvent(new MotionEvent(action, points[i].X, points[i].Y)));
+        }
+    }
+
+    static GoogleMap Map(string idName) => Need<MapView>(idName).Map ?? throw new ArgumentException("map '" + idName + "' is not ready");
+    public static void Pan(string idName, double latitude, double longitude) => RunOnUi(() => Map(idName).Pan(new LatLng(latitude, longitude)));
+    public static void DragMarker(string idName, double latitude, double longitude) => RunOnUi(() => Map(idName).DragMarker(new LatLng(latitude, longitude)));
+    public static void TapMarker(string idName, string title) => RunOnUi(() => Map(idName).ClickMarker(title));
+
     public static void Back() => RunOnUi(() =>
     {
         if (Dialogs.Count > 0) Dialogs[^1].OnBackPressed();
@@ -150,6 +168,7 @@ public static partial class Device
             case SeekBar seek: line.Append(" ").Append(seek.Progress).Append('/').Append(seek.Max); break;
             case NumberPicker picker: line.Append(" = ").Append(picker.Shown); break;
             case Android.Webkit.WebView web when web.Data != null: line.Append(" \"").Append(System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(web.Data, "<[^>]*>", " ")), @"\s+", " ").Trim()).Append('"'); break;
+            case MapView { Map: { } map }: line.Append(' ').Append(map.Summary); break;
             case ViewPager pager: line.Append(" page ").Append(pager.CurrentItem + 1).Append('/').Append(pager.Adapter?.Count ?? 0); break;
         }
 
