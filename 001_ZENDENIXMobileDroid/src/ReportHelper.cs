@@ -41,7 +41,7 @@ namespace ZENDENIX.Mobile.Droid
 		public static void ShowNameDialog(string currentName, Action<string> onName)
 		{
 			var activity = ApplicationContext.Activity;
-			var input = new EditText(activity) { Text = currentName };
+			var input = new EditText(activity) { Id = Resource.Id.reportName, Text = currentName };
 			activity.CustomDialogBuilder().Show(new NotificationArgs
 			{
 				Title = activity.Resources.GetString(Resource.String.report_name_title),

@@ -57,14 +57,19 @@ namespace ZENDENIX.Tests
             Assert.False(AuthContext.IsAccessTokenExpired);
 
             AndroidDevice.Reset();
+            AndroidDevice.IsTablet = false;
             AndroidDevice.Start(typeof(SecureActivity).Assembly);
             Assert.True(AtHome());
 
-            AndroidDevice.RunOnUi(NavigationHelper.Logout);
+            AndroidDevice.Tap("ambientSettingsButton");
+            AndroidDevice.Item("settingsList", 3);
+            AndroidDevice.Tap("accessSignOut");
 
             Assert.True(TestHost.WaitFor(() => AndroidDevice.Top is SecureActivity top && top.Intent.GetBooleanExtra("zendenix:logout", false)
                 && AndroidDevice.Find("signInPanel").Visibility == ViewStates.Visible));
             Assert.True(AuthContext.IsAccessTokenExpired);
+            SignIn("agent@example.com");
+            Assert.True(TestHost.WaitFor(AtHome));
         }
 
         [Fact]

@@ -99,6 +99,7 @@ namespace ZENDENIX.Tests
             Assert.IsType<SavedFragment>(NavigationHelper.CurrentFragment);
             Device.Back();
             Assert.NotNull(Home);
+            Assert.NotEmpty(((TextView)Device.Find("ambientSummary")).Text);
             Assert.False(activity.IsFinishing);
             Device.Back();
             Assert.True(activity.IsFinishing);
@@ -128,6 +129,18 @@ namespace ZENDENIX.Tests
 
             Assert.True(Wait(() => Rows().FirstOrDefault() == "581 S 35th Ave"));
             Assert.Equal(33.35m, Home.Data.CurrentLocation.Latitude);
+        }
+
+        [Fact]
+        public void AModeSwitchedInSettingsIsSearchedInOnTheWayBack()
+        {
+            HomeLoaded();
+
+            Device.Tap("buttonSettings");
+            Device.Tap("PropertyTypeToggle");
+            Device.Back();
+
+            Assert.True(Wait(() => Home?.Data.SearchResponse.Criteria.PropertyMode == ZENDENIX.Mobile.Shared.Sdk.PropertyMode.Web));
         }
 
         [Fact]

@@ -29,7 +29,9 @@ namespace ZENDENIX.Tests
 
         static TouchMapView MapView => (TouchMapView)Device.Find("mapView");
 
-        internal static bool Shown(string id) => Device.Find(id)?.Visibility == ViewStates.Visible;
+        internal static bool Shown(string id) => Device.Find(id)?.IsShown == true;
+
+        static string Text(string id) => ((TextView)Device.Find(id)).Text;
 
         internal static bool Wait(System.Func<bool> condition) => TestHost.WaitFor(condition);
 
@@ -124,7 +126,7 @@ namespace ZENDENIX.Tests
             Menu("mapActionsTraffic");
             Assert.True(Wait(() => Map().Markers.Any(m => m.Title == 28500.ToString("N0"))));
             Assert.DoesNotContain(Map().Markers, m => m.Title == "137 N 1st St");
-            Assert.False(Shown("mapHeaderOverlay") || Shown("mapFooterOverlay"));
+            Assert.False(Shown("mapHeaderOverlay") || Shown("mapFooterOverlay") || Shown("mapBrokerOptOutBanner"));
             lock (Device.UiLock)
                 Map().Pan(new Android.Gms.Maps.Model.LatLng(33.46, -112.08));
             Assert.False(Shown("mapRedoSearchButton"));
@@ -194,6 +196,20 @@ namespace ZENDENIX.Tests
         }
 
         [Fact]
+        public void WithNothingFoundTheMapShowsTheSearchedAreaAndSchoolsNearbySearchThere()
+        {
+            TestHost.Start(beforeStart: () => { Device.Latitude = 33.40; Device.Longitude = -111.84; });
+            ApiSignInTests.LinkThisDevice("agent@example.com");
+            ApiSignInTests.SignIn("agent@example.com");
+            Assert.True(Wait(() => Device.Find("mapActionsOpenButton") != null && Map().Circles.Count == 1 && Text("ambientSummary") == "0 properties within 1 mi"));
+            Assert.Equal(33.40, Map().CameraPosition.Target.Latitude, 2);
+
+            Menu("mapActionsSchools");
+            Device.Tap("mapActionsSchoolSearchNearbioButton");
+            Assert.True(Wait(() => Device.Find("trafficCounts") != null && Text("mapFooterResultCount") == "1 school"));
+        }
+
+        [Fact]
         public void SavedSearchKeepsItsNameOnTheApiAndTellsOtherScreens()
         {
             Home();
@@ -201,7 +217,7 @@ namespace ZENDENIX.Tests
             var token = ServiceLocator.Get<ITinyMessengerHub>().Subscribe<FragmentRefreshMessage>(m => refresh = m);
 
             Device.Tap("imgBtnSaveEditSearch");
-            TypeIntoDialog("Downtown Phoenix");
+            Device.Type("reportName", "Downtown Phoenix");
             Device.Tap("featureDialog_positiveButton");
 
             Assert.True(Wait(() => refresh != null));
@@ -210,7 +226,11 @@ namespace ZENDENIX.Tests
             Assert.Equal("Downtown Phoenix", saved.UserDisplayName);
             Assert.Equal(saved.SearchCriteriaId, refresh.SearchCriteriaId);
             Assert.Equal("Downtown Phoenix", refresh.CustomData);
-            Assert.Equal("Downtown Phoenix", ((TextView)Device.Find("txtViewSearchTitle")).Text);
+            Assert.Equal("Downtown Phoenix", Text("txtViewSearchTitle"));
+
+            // The next search is another, unsaved one.
+            Device.SetLocation(33.415, -112.04);
+            Assert.True(Wait(() => Text("txtViewSearchTitle") == "33.415, -112.04" && Text("mapFooterResultCount") == "1 property"));
         }
 
         [Fact]
@@ -221,14 +241,14 @@ namespace ZENDENIX.Tests
             data.ReportConfig = new ReportConfigModel { State = new ReportStateModel { IsBuyerTour = true, BuyerTour = new BuyerTourModel { Name = "Tour" } } };
 
             Device.Tap("imgBtnSaveEditSearch");
-            TypeIntoDialog("Saturday tour");
+            Device.Type("reportName", "Saturday tour");
             Device.Tap("featureDialog_positiveButton");
 
             Assert.Equal("Saturday tour", data.ReportConfig.State.BuyerTour.Name);
             Assert.Equal("Saturday tour", ((TextView)Device.Find("txtViewSearchTitle")).Text);
             Assert.Empty(TestHost.Api.Searches.Where(s => s.IsSaved));
 
-            data.SearchResultsView = CompositeFragmentType.List;
+            Device.Tap("buttonMapListToggle");
             Menu("mapActionsMap");
             Device.Tap("propertyMapViewCancelButton");
             Assert.False(Shown("mapHeaderOverlay") || Shown("mapFooterOverlay"));
@@ -266,6 +286,7 @@ namespace ZENDENIX.Tests
 
             Assert.True(Wait(() => Device.Find("mapActionsOpenButton") != null && Data().SearchResponse.Criteria.RadiusInMiles == 10 && Map().Circles.Count == 1));
             Assert.Equal(10 * 1609.34, Map().Circles[0].Radius, 1);
+            Assert.Matches(@"^33\.\d{1,4}, -112\.\d{1,4}$", Text("txtViewSearchTitle"));
         }
 
         [Fact]
@@ -297,24 +318,6 @@ namespace ZENDENIX.Tests
 
             Device.Tap("mapResetNorth");
             Assert.True(!Map().MyLocationEnabled && Map().CameraPosition.Bearing == 0 && Shown("mapCompassNear"));
-        }
-
-        static void TypeIntoDialog(string text)
-        {
-            lock (Device.UiLock)
-            {
-                var input = Descendants(Device.Dialogs.Last().Window.DecorView).OfType<EditText>().Single();
-                input.Text = text;
-            }
-        }
-
-        static System.Collections.Generic.IEnumerable<View> Descendants(View view)
-        {
-            yield return view;
-            if (view is ViewGroup group)
-                for (int i = 0; i < group.ChildCount; i++)
-                    foreach (var child in Descendants(group.GetChildAt(i)))
-                        yield return child;
         }
     }
 }

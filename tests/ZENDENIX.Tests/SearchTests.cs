@@ -70,6 +70,7 @@ namespace ZENDENIX.Tests
             WebApiHttpClient.HandlerFactory = handler;
             Menu("mapActionsTravelTime");
             Assert.True(Wait(() => Shown("FirstTimeUseInfoLayout")));
+            Assert.False(Shown("PickDate"));
 
             Device.Tap("SearchAreaSearchButton");
             Assert.Contains("No polygon exists to search on.", Device.Toasts);
@@ -77,10 +78,11 @@ namespace ZENDENIX.Tests
 
             Device.Tap("BeginTourButton");
             Device.Tap("WalkTimeButton");
-            Assert.True(Wait(() => sent.Count == 1));
+            Assert.True(Wait(() => sent.Count == 1) && Shown("TravelTimeLabel"));
             Assert.Equal("1,,", sent[0]);
 
             Device.Tap("HomeKeyImageButton");
+            Assert.False(Shown("TravelTimeLabel"));
             Device.Tap("DriveTimeButton");
             Assert.True(Wait(() => sent.Count == 2));
             PickDayTime(1, 12, 0);

@@ -87,7 +87,7 @@ namespace ZENDENIX.Tests
 
             Device.Tap("PropertyTypeToggle");
             Device.Item("settingsList", 2);
-            Assert.Equal("Settings for Agent mode", Text("userSettingsMode"));
+            Assert.Equal("Settings for Web mode", Text("userSettingsMode"));
             ViewStates Indicator(int g) => List.GetChildAt(g).FindViewById(Resource.Id.ExpandCollapseIndicator).Visibility;
             Assert.Equal((ViewStates.Visible, ViewStates.Invisible), (Indicator(0), Indicator(2)));
             Device.Check("userSettingsParcelBoundaries");

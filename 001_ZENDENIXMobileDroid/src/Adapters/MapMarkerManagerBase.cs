@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using ZENDENIX.Mobile.Droid.Fragments;
@@ -16,6 +17,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         private readonly MapResultsFragmentBundle data;
         private readonly List<Marker> markers = new List<Marker>();
         private readonly List<Polygon> areaPolygons = new List<Polygon>();
+        private readonly List<LatLng> areaPoints = new List<LatLng>();
         private Circle areaCircle;
 
         protected MapMarkerManagerBase(MapAdapterBundle bundle, MapResultsFragmentBundle data)
@@ -40,10 +42,12 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 }
             }
 
-            if (zoomToFit && markers.Count > 0)
+            // With nothing found the camera takes in the searched area, which is plotted first.
+            var points = markers.Count > 0 ? markers.Select(m => m.Position).ToList() : areaPoints;
+            if (zoomToFit && points.Count > 0)
             {
                 var builder = new LatLngBounds.Builder();
-                markers.ForEach(m => builder.Include(m.Position));
+                points.ForEach(p => builder.Include(p));
                 bundle.Map.MoveCamera(CameraUpdateFactory.NewLatLngBounds(builder.Build(), ScreenHelper.DpToPixels(40)));
             }
         }
@@ -52,6 +56,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         {
             areaPolygons.ForEach(p => p.Remove());
             areaPolygons.Clear();
+            areaPoints.Clear();
             areaCircle?.Remove();
             areaCircle = null;
         }
@@ -71,6 +76,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 {
                     var options = new PolygonOptions().InvokeFillColor(look.FillColor).InvokeStrokeColor(look.StrokeColor).InvokeStrokeWidth(look.StrokeWidth);
                     polygon.Points.ForEach(p => options.Add(p.ToLatLng()));
+                    areaPoints.AddRange(options.Points);
                     areaPolygons.Add(bundle.Map.AddPolygon(options));
                 }
             }
@@ -82,6 +88,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                     .InvokeFillColor(look.FillColor)
                     .InvokeStrokeColor(look.StrokeColor)
                     .InvokeStrokeWidth(look.StrokeWidth));
+                areaPoints.AddRange(GeoHelper.GetPointsAroundCircle(center, radiusInMiles).Select(p => p.ToLatLng()));
             }
         }
     }

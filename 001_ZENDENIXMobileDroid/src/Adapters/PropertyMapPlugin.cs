@@ -34,7 +34,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
             get
             {
                 var center = Data.SearchResponse?.Criteria?.Center;
-                return Data.FilterSortingBundle.UserDisplayName ?? (center == null ? "Search area" : $"{center.Latitude}, {center.Longitude}");
+                return Data.FilterSortingBundle.UserDisplayName ?? (center == null ? "Search area" : $"{center.Latitude:0.####}, {center.Longitude:0.####}");
             }
         }
 
@@ -85,7 +85,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
             bundle.LayoutView.FindViewById<TextView>(Resource.Id.txtViewSearchTitle).Text = SearchDescription;
             bundle.LayoutView.FindViewById<ImageButton>(Resource.Id.imgBtnSaveEditSearch).SetImageResource(Data.FilterSortingBundle.IsSaved ? Resource.Drawable.map_search_saved : Resource.Drawable.map_search_save);
-            bundle.LayoutView.FindViewById<TextView>(Resource.Id.mapFooterResultCount).Text = $"{Data.SearchResponse?.TotalCount ?? 0} properties";
+            bundle.LayoutView.FindViewById<TextView>(Resource.Id.mapFooterResultCount).Text = Data.SearchResponse?.TotalCount == 1 ? "1 property" : $"{Data.SearchResponse?.TotalCount ?? 0} properties";
         }
 
         private void Search(PropertySearchCriteriaModel criteria, Action<PropertySearchResponseView> refresh)
@@ -102,12 +102,19 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         private void Bind(PropertySearchResponseView response)
         {
             Data.SearchResponse = response;
-            Data.FilterSortingBundle.SearchCriteriaId = response.Criteria?.SearchCriteriaId ?? Data.FilterSortingBundle.SearchCriteriaId;
+            var searchCriteriaId = response.Criteria?.SearchCriteriaId ?? Data.FilterSortingBundle.SearchCriteriaId;
+            // Another search is not the saved one: its name and saved state go.
+            if (searchCriteriaId != Data.FilterSortingBundle.SearchCriteriaId)
+            {
+                Data.FilterSortingBundle.IsSaved = false;
+                Data.FilterSortingBundle.UserDisplayName = null;
+            }
+            Data.FilterSortingBundle.SearchCriteriaId = searchCriteriaId;
             if (bundle == null)
                 return;
 
-            MarkerManager.ReplotMarkers(true);
             ((PropertyMapMarkerManager)MarkerManager).PlotSearchAreaMapPolygon();
+            MarkerManager.ReplotMarkers(true);
             ShowOverlayResults();
         }
     }

@@ -51,7 +51,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         public override void ShowOverlayResults()
         {
             bundle.LayoutView.FindViewById<TextView>(Resource.Id.txtViewSearchTitle).Text = SearchDescription;
-            bundle.LayoutView.FindViewById<TextView>(Resource.Id.mapFooterResultCount).Text = $"{Data.SearchResponse.TotalCount} schools";
+            bundle.LayoutView.FindViewById<TextView>(Resource.Id.mapFooterResultCount).Text = Data.SearchResponse.TotalCount == 1 ? "1 school" : $"{Data.SearchResponse.TotalCount} schools";
         }
 
         private void Search(SchoolSearchCriteriaModel criteria, Action<PagingSchoolSearchResponse> refresh)
@@ -62,8 +62,8 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         private void Bind(PagingSchoolSearchResponse response)
         {
             Data.SearchResponse = response;
-            MarkerManager.ReplotMarkers(true);
             ((SchoolMapMarkerManager)MarkerManager).PlotSearchAreaMapPolygon();
+            MarkerManager.ReplotMarkers(true);
             ShowOverlayResults();
         }
     }

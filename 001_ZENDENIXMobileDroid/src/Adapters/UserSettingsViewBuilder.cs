@@ -37,6 +37,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 pendingMapType = Settings.MapDisplayMode;
                 pendingParcelBoundaries = Settings.SearchResultsShowParcelBoundaries;
                 pendingSearchRadius = Settings.SearchRadiusInMiles;
+                ModeSwitch.CheckedChange += (sender, e) => Refresh();
             }
 
             var mapType = view.FindViewById<NumberPicker>(Resource.Id.userSettingsMapType);
@@ -103,15 +104,18 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         }
 
         /// <summary>
-        /// Shows which property mode the settings are saved for.
+        /// Shows which property mode the settings are saved for: the one picked with the header
+        /// switch (checked means web), which is saved before them.
         /// </summary>
         public void Refresh()
         {
             if (view != null)
             {
-                view.FindViewById<TextView>(Resource.Id.userSettingsMode).Text = $"Settings for {AuthContext.PropertyMode} mode";
+                view.FindViewById<TextView>(Resource.Id.userSettingsMode).Text = $"Settings for {(ModeSwitch.Checked ? PropertyMode.Web : PropertyMode.Agent)} mode";
             }
         }
+
+        private static CustomToggleSwitch ModeSwitch => ApplicationContext.Activity.FindViewById<CustomToggleSwitch>(Resource.Id.PropertyTypeToggle);
 
         private void ShowRadius()
         {

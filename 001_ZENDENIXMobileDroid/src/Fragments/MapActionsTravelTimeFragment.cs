@@ -217,6 +217,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
             // walk mode.
             this.layoutView.FindViewById<TextView>(Resource.Id.DayAndTime).Visibility = this.layoutView.FindViewById<TextView>(Resource.Id.PickDate).Visibility = this.data.ShowingDriveTime ? ViewStates.Visible : ViewStates.Gone;
             this.layoutView.FindViewById<TextView>(Resource.Id.TravelTimeLabel).Text = this.data.ShowingWalkTime ? "Walk Time:" : "Drive Time:";
+            this.layoutView.FindViewById<TextView>(Resource.Id.TravelTimeLabel).Visibility = this.data.ShowingWalkTime || this.data.ShowingDriveTime ? ViewStates.Visible : ViewStates.Gone;
 
             ActionBar actionBar = this.Activity.ActionBar;
             // The custom view must be inflated before the events are wired, because

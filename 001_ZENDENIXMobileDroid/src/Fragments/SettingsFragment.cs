@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using ZENDENIX.Mobile.Droid.Adapters;
+using ZENDENIX.Mobile.Shared;
 
 namespace ZENDENIX.Mobile.Droid.Fragments
 {
@@ -40,7 +41,11 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
         public override void OnPause()
         {
-            adapter?.SaveSettings();
+            // Signing out restarts the activity under this screen; nothing is saved without a profile.
+            if (AuthContext.Profile != null)
+            {
+                adapter?.SaveSettings();
+            }
             base.OnPause();
         }
 

@@ -118,6 +118,9 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 // If we had no data previously (like after a crash) or the user hasn't moved locations, clear out previous search data
                 // and setup a new search query.
                 bool hasReloadedResults = !data.ChangedLocation && currentLocation != null && lastLocation != null && GeoUtilities.IsCloseTo(currentLocation, lastLocation);
+                // Results of the other property mode are searched again too: a mode switched in Settings
+                // is published while this screen is paused, without its subscriptions.
+                hasReloadedResults &= data.SearchResponse?.Criteria?.PropertyMode == PropertyMode;
 
                 if (!hasReloadedResults)
                 {

@@ -21,6 +21,12 @@ namespace ZENDENIX.Mobile.Droid.Fragments
             layoutResourceId = Resource.Layout.tablet_ambient_vertical;
         }
 
+        // A view made again (back from another screen) shows the last data at once.
+        protected override void Initialize(Bundle savedInstanceState)
+        {
+            Show(data.Ambient);
+        }
+
         public override void SubscribeToMessages()
         {
             base.SubscribeToMessages();
@@ -35,8 +41,9 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 return;
             }
 
+            data.Ambient = ambient;
             layoutView.FindViewById(Resource.Id.ambientNoLocation).Visibility = ViewStates.Gone;
-            layoutView.FindViewById<TextView>(Resource.Id.ambientSummary).Text = $"{ambient.PropertyCount} {(ambient.PropertyCount == 1 ? "property" : "properties")} within {ambient.RadiusInMiles} mi · average ${ambient.AveragePrice:N0}";
+            layoutView.FindViewById<TextView>(Resource.Id.ambientSummary).Text = $"{ambient.PropertyCount} {(ambient.PropertyCount == 1 ? "property" : "properties")} within {ambient.RadiusInMiles} mi{(ambient.AveragePrice == null ? "" : $" · average ${ambient.AveragePrice:N0}")}";
             layoutView.FindViewById<TextView>(Resource.Id.ambientProperties).Text = string.Join("\n", ambient.Properties.Select(p => p.Address));
             layoutView.FindViewById<TextView>(Resource.Id.ambientSchools).Text = string.Join("\n", ambient.Schools.Select(s => s.Name));
         }

@@ -98,7 +98,8 @@ namespace ZENDENIX.Mobile.Droid.Fragments
         }
 
         /// <summary>
-        /// The label names the view shown; the button names the one it switches to.
+        /// The label names the view shown; the button names the one it switches to. The map's
+        /// header and footer read the view shown from the map's bundle.
         /// </summary>
         protected void UpdateMapListToggle(bool showingList, Android.App.ActionBar actionBar)
         {
@@ -106,6 +107,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
             var list = GetString(Resource.String.tablet_list);
             actionBar.CustomView.FindViewById<Android.Widget.TextView>(Resource.Id.textMapList).Text = showingList ? list : map;
             actionBar.CustomView.FindViewById<Android.Widget.Button>(Resource.Id.buttonMapListToggle).Text = showingList ? map : list;
+            FindFragmentByTag<TabletPropertyMapFragment>().Data.SearchResultsView = showingList ? CompositeFragmentType.List : CompositeFragmentType.Map;
         }
     }
 }
