@@ -40,7 +40,10 @@ namespace ZENDENIX.Mobile.Droid.Fragments
             LifetimeListeners.Add(new MapViewLifetimeListener(mapView));
             this.OnViewInitialize(savedInstanceState);
 
-            plugin ??= new PropertyMapPlugin(Composite?.InstanceId ?? InstanceId, data);
+            if (plugin == null)
+            {
+                plugin = new PropertyMapPlugin(Composite?.InstanceId ?? InstanceId, data);
+            }
             adapter = new MapAdapter(mapView, layoutView, plugin);
 
             var mapReady = new MapReadyListener();
