@@ -239,7 +239,10 @@ namespace ZENDENIX.Mobile.Droid
             // Photos are never enlarged. Photos already at or below the target width are returned
             // unchanged.
             if (scaledBitMap.Width <= width)
+            {
+                scaledBitMap.Dispose();
                 return bytes;
+            }
 
             target = Bitmap.CreateScaledBitmap(scaledBitMap, (int)width, (int)height, false);
 
@@ -288,7 +291,9 @@ namespace ZENDENIX.Mobile.Droid
             {
                 var matrix = new Matrix();
                 matrix.PostRotate(degrees);
-                bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+                var rotated = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+                bitmap.Dispose();
+                bitmap = rotated;
                 matrix.Dispose();
             }
 

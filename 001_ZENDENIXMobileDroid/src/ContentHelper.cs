@@ -144,14 +144,14 @@ namespace ZENDENIX.Mobile.Droid
             var result = new List<Java.IO.File>();
 
             var recursives = dir
-                .ListFiles(new FileListFilter())
+                .ListFiles(new FileListFilter())?
                 .Where((d) => d.IsDirectory)
-                .ToList();
+                .ToList() ?? new List<Java.IO.File>();
 
             recursives.ForEach((d) => result.AddRange(GetJavaFilesInPath(d, searchExtensions)));
 
             var filter = new FileListFilter { SearchExtensions = searchExtensions };
-            var files = dir.ListFiles(filter);
+            var files = dir.ListFiles(filter) ?? new Java.IO.File[0];
             result.AddRange(files.Where((f) => !f.IsDirectory));
 
             return result;

@@ -28,9 +28,9 @@ namespace ZENDENIX.Mobile.Droid
 				if (context != null && !context.IsFinishing)
 					dialog.Show();
 
-				// The listener is registered even when the dialog was not shown; the dismiss and
+				// The listener is registered only when the dialog was shown; the dismiss and
 				// cancel handlers remove it again.
-				if (activity != null && activity.Handle.IsValid())
+				if (activity != null && activity.Handle.IsValid() && !context.IsFinishing)
 					activity.LifetimeListeners.Add(dialog.LifetimeListener);
 			}
 			catch (Java.Lang.RuntimeException)

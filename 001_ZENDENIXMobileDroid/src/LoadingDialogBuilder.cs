@@ -63,12 +63,15 @@ namespace ZENDENIX.Mobile.Droid
 			AttachEventHandlers(dialog);
 
 			// Only a dialog given a token source can be cancelled with back or a touch outside.
-			// The listener runs cancelAction only; the token source itself is never cancelled
-			// here.
+			// The listener cancels the token source, then runs cancelAction.
 			var isCancelleable = cancellationTokenSource != null;
 			dialog.SetCancelable(isCancelleable);
 			if (isCancelleable)
-				dialog.SetOnCancelListener(new TaskTokenCancelListener(cancelAction));
+				dialog.SetOnCancelListener(new TaskTokenCancelListener(() =>
+				{
+					cancellationTokenSource.Cancel();
+					cancelAction?.Invoke();
+				}));
 
 			ShowDialog(dialog);
 

@@ -56,7 +56,7 @@ namespace ZENDENIX.Mobile.Droid
 				return true;
 			}
 
-			return IsInternetReachable;
+			return await Task.Run(() => IsInternetReachable);
 		}
 
 		private static bool IsConnectedToNetwork
@@ -95,6 +95,7 @@ namespace ZENDENIX.Mobile.Droid
 					// exit code of 0 means a reply came back.
 					var process = runtime.Exec("/system/bin/ping -c 1 8.8.8.8");
 					var exit = process.WaitFor();
+					process.Destroy();
 					isReachable = exit == 0;
 				}
 				catch (Exception ex) {

@@ -38,7 +38,7 @@ namespace ZENDENIX.Mobile.Shared
           
                 // A null State on the compared source matches any State; the flag properties never
                 // take part in equality.
-                result = ((toCompare.State == null || toCompare.State.Equals(State)) && toCompare.Organization.Equals(Organization) && toCompare.AgentId == AgentId);
+                result = ((toCompare.State == null || toCompare.State.Equals(State)) && Equals(toCompare.Organization, Organization) && toCompare.AgentId == AgentId);
             
          
             return result;

@@ -213,6 +213,7 @@ a { color: #3876bf;; text-decoration: none; }
 <li>Your transactions with, or from the services performed by, us, our affiliates, or others including our parent, the National Guild of Home Agents® (“NGHA”);</li>
 <li>An MLS (or broker) of which you are a participant/subscriber.</li>
 <li>“Cookies” that are used to store and track your preferences in order to provide you with customized and personalized services. A cookie is data sent to your Internet browser from a Web server and stored on your computer hard drive. Cookies make your Web experience easier by storing usage patterns and preferences. Cookies are used by most Internet websites and mobile applications. Cookies are required to use ZENDENIX’s Site, including third-party cookies that provide ZENDENIX with usage tracking services, in order to personalize your use of the Site and to create content derived from your usage behavior.</li>
+</ul>
 
 <h4>Usage and Disclosure</h4> 
 <p>In general, ZENDENIX uses the information collected to provide services and to communicate with you. ZENDENIX will only share information in the following circumstances:</p>

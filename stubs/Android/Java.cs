@@ -77,4 +77,5 @@ public partial class Process : Object
     readonly int exitValue;
     internal Process(int exitValue) => this.exitValue = exitValue;
     public int WaitFor() => this.exitValue;
+    public void Destroy() { }
 }

@@ -96,6 +96,11 @@ namespace ZENDENIX.Tests
             Assert.True(TestHost.WaitFor(() => task.IsCanceled));
             Assert.Empty(AndroidDevice.Dialogs);
             Assert.False(Toasted("Error downloading file"));
+
+            var other = new CancellationTokenSource();
+            AndroidDevice.RunOnUi(() => new LoadingDialogBuilder(activity).Show(other));
+            AndroidDevice.Back();
+            Assert.True(other.IsCancellationRequested);
         }
 
         [Fact]

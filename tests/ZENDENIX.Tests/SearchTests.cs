@@ -40,6 +40,14 @@ namespace ZENDENIX.Tests
                 ((MapActionsDistanceFragment)NavigationHelper.CurrentFragment).Data.SeekBarIndex = 7;
             Device.Tap("map_actions_distance_location_btn");
             Assert.Equal(1609.34, radius(), 1);
+
+            // Opened without a location, the circle waits for the location button.
+            var context = NavigationContext.Default();
+            context.Data.PutObject("zendenix:fragment_data", new MapActionsDistanceFragmentBundle { IsPropertySearch = true, Zoom = 14 });
+            Device.RunOnUi(() => NavigationHelper.Redirect<MapActionsDistanceFragment>(context));
+            Assert.Empty(Map("map_actions_distance_map").Circles);
+            Device.Tap("map_actions_distance_location_btn");
+            Assert.Equal(1609.34, radius(), 1);
         }
 
         [Fact]

@@ -171,6 +171,9 @@ namespace ZENDENIX.Tests
         public void ListingSourcesAreSavedOnlyWhenAnAgentIdChanged()
         {
             OpenSettings(tablet: false);
+            // A source can come without an organization.
+            lock (Device.UiLock)
+                AuthContext.Profile.ListingSources[0].Organization = null;
             Device.Item("settingsList", 4);
             Device.Tap("listingSourcesSave");
             Assert.Contains(Device.Toasts, t => t.Contains("No changes"));

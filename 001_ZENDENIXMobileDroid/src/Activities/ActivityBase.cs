@@ -181,7 +181,7 @@ public abstract class ActivityBase : Activity
 
     protected virtual bool HandlePermissionResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
     {
-        if (!grantResults.AllGranted())
+        if (!grantResults.AllGranted() && requestCode != 512)
         {
             return false;
         }

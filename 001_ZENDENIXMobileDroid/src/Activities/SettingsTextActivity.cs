@@ -9,7 +9,7 @@ using ZENDENIX.Mobile.Shared;
 
 namespace ZENDENIX.Mobile.Droid.Activities
 {
-    [Activity(Theme = "@android:style/Theme.Holo.Light.NoActionBar", Exported = true)]
+    [Activity(Theme = "@android:style/Theme.Holo.Light.NoActionBar", Exported = false)]
     [IntentFilter(new[] { Intent.ActionView },
         Categories = new[] { Intent.CategoryDefault },
         DataHost = "settings.text",

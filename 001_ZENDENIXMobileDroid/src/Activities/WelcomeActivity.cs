@@ -42,7 +42,7 @@ public class WelcomeActivity : ActivityBase
 
     protected override void OnDestroy()
     {
-        for (var i = pager.Adapter.Count-1; i > 0; i--)
+        for (var i = pager.Adapter.Count-1; i >= 0; i--)
         {
             var d = ((ViewGroup)pager).GetChildAt(i);
             if (d != null)

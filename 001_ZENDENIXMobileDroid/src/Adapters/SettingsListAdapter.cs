@@ -547,10 +547,9 @@ namespace ZENDENIX.Mobile.Droid.Adapters
             //cleanup welcome view pager
             if (selectedGroupPosition == 0 && welcomePager != null)
             {
-                // Walks pages from the last down to index 1 and destroys each page view that still
-                // exists; page 0 is left to be released when the adapter and pager are disposed
-                // below.
-                for (int i = welcomePager.Adapter.Count - 1; i > 0; i--)
+                // Walks pages from the last down to index 0 and destroys each page view that still
+                // exists.
+                for (int i = welcomePager.Adapter.Count - 1; i >= 0; i--)
                 {
                     var child = welcomePager.GetChildAt(i);
                     if (child != null)

@@ -194,6 +194,11 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
     private void UpdateRadius()
     {
+      if (this.data.Location == null)
+      {
+        return;
+      }
+
       var radius = this.GetRadiusInMiles();
       // Miles to meters, e.g. the 10-mile step gives a circle radius of 16093.4 m.
       double radiusInMeters = radius * 1609.34;

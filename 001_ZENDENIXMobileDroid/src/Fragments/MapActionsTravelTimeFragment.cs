@@ -35,6 +35,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 		private GoogleMap googleMap;
         private Android.Gms.Maps.Model.Marker marker;
         private Polygon polygon;
+        private int polygonRequest;
         private SeekBar seekBar;
 
 		#endregion
@@ -315,14 +316,15 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 return;
             }
 
+            int request = ++this.polygonRequest;
             Task.Run(async () =>
             {
                 // Mode code 1 is walk and 2 is drive. Day and hour are sent only for driving, so a
                 // walk result does not vary by time.
                 MapToolPolygonViewModel result = await DataSdk.Maps.GetMapToolDriveTimePolygonAsync(this.data.Location, this.GetTravelTimeInMinutes(), this.data.ShowingDriveTime ? this.data.DayOfWeek : null, this.data.ShowingDriveTime ? this.data.HourOfDay : null, this.data.ShowingWalkTime ? 1 : 2, this.cts.Token);
-                // A null result or a lost bundle leaves the previous polygon and search area in
-                // place.
-                if (result == null || this.data == null)
+                // A null result, a lost bundle or a newer request leaves the polygon and search
+                // area in place.
+                if (result == null || this.data == null || request != this.polygonRequest)
                 {
                     return;
                 }

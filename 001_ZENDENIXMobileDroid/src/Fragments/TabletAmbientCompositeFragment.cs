@@ -434,7 +434,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                     // With no location, nothing is searched. The ambient column is only told to
                     // show its no-location message.
                     var ambientFrag = FindFragmentByTag<TabletAmbientVerticalFragment>();
-                    ambientFrag.RefreshNoLocationMessage();
+                    ambientFrag?.RefreshNoLocationMessage();
                 }
             }, cts.Token));
 
@@ -491,7 +491,10 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 // These could be null if the user navigated off the screen because data didn't
                 // load fast enough.
                 var mapFragment = FindFragmentByTag<TabletPropertyMapFragment>();
-                mapFragment.ShowNoLocation = true;
+                if (mapFragment != null)
+                {
+                    mapFragment.ShowNoLocation = true;
+                }
             }
         }
 
