@@ -32,11 +32,7 @@ namespace ZENDENIX.Mobile.Droid
 		public static void WaitForTask(this Activity activity, Task task, string loadingMessage, string errorMessage, Action successAction = null, CancellationTokenSource cancellationTokenSource = null, Action cancelAction = null)
 		{
 			Dialog dialog = null;
-			activity.RunOnUi(() => dialog = new LoadingDialogBuilder(activity).Show(loadingMessage, cancellationTokenSource, () =>
-			{
-				cancellationTokenSource.Cancel();
-				cancelAction?.Invoke();
-			}));
+			activity.RunOnUi(() => dialog = new LoadingDialogBuilder(activity).Show(loadingMessage, cancellationTokenSource, cancelAction));
 
 			task.ContinueWith(t => activity.RunOnUi(() =>
 			{
