@@ -99,8 +99,8 @@ namespace ZENDENIX.Mobile.Droid
 
 			var lat = center.Latitude.DegreesToRadians();
 			var lng = center.Longitude.DegreesToRadians();
-			var d = 3959d; // 3959 = earth radius in miles
-			var rad = (double)radiusInMiles / d;
+			var earthRadiusInMiles = 3959d;
+			var rad = (double)radiusInMiles / earthRadiusInMiles;
 
 			for (int x = 0; x <= 360; x++) {
 				// convert to radians

@@ -64,9 +64,9 @@ namespace ZENDENIX.Mobile.Droid
 
 			// Only a dialog given a token source can be cancelled with back or a touch outside.
 			// The listener cancels the token source, then runs cancelAction.
-			var isCancelleable = cancellationTokenSource != null;
-			dialog.SetCancelable(isCancelleable);
-			if (isCancelleable)
+			var isCancellable = cancellationTokenSource != null;
+			dialog.SetCancelable(isCancellable);
+			if (isCancellable)
 				dialog.SetOnCancelListener(new TaskTokenCancelListener(() =>
 				{
 					cancellationTokenSource.Cancel();

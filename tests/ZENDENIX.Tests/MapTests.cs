@@ -171,7 +171,7 @@ namespace ZENDENIX.Tests
             Menu("mapActionsSchools");
             Assert.True(Shown("mapActionsSchoolSearchOptions"));
 
-            Device.Tap("mapActionsSchoolSearchNearbioButton");
+            Device.Tap("mapActionsSchoolSearchNearbyButton");
 
             Assert.True(Wait(() => Device.Find("trafficCounts") != null && Map().Markers.Any(m => m.Title.StartsWith("Central Elementary School"))));
             int schools = Map().Markers.Count;
@@ -198,7 +198,7 @@ namespace ZENDENIX.Tests
             Assert.Equal(33.40, Map().CameraPosition.Target.Latitude, 2);
 
             Menu("mapActionsSchools");
-            Device.Tap("mapActionsSchoolSearchNearbioButton");
+            Device.Tap("mapActionsSchoolSearchNearbyButton");
             Assert.True(Wait(() => Device.Find("trafficCounts") != null && Text("mapFooterResultCount") == "1 school"));
         }
 

@@ -55,7 +55,7 @@ namespace ZENDENIX.Tests
         {
             Home();
             Menu("mapActionsSchools");
-            Device.Tap("mapActionsSchoolSearchNearbioButton");
+            Device.Tap("mapActionsSchoolSearchNearbyButton");
             Assert.True(Wait(() => Device.Find("trafficCounts") != null && Map().Circles.Count == 1));
             int schools = Map().Markers.Count;
 

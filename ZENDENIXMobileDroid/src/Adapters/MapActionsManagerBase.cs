@@ -639,7 +639,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 HideMenu(false, false);
                 ShowSchoolOptions();
             };
-            layoutView.FindViewById<Button>(Resource.Id.mapActionsSchoolSearchNearbioButton).Click += (sender, e) =>
+            layoutView.FindViewById<Button>(Resource.Id.mapActionsSchoolSearchNearbyButton).Click += (sender, e) =>
             {
                 // The nearby search covers a fixed 5-mile radius around the adapter's center and
                 // includes all school levels.
@@ -670,7 +670,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 SchoolSearchHelper.SearchNearby(args);
             };
             // The full school search leaves the map for the advanced school search screen.
-            layoutView.FindViewById<Button>(Resource.Id.mapActionsSchoolSearchStableButton).Click += (sender, e) =>
+            layoutView.FindViewById<Button>(Resource.Id.mapActionsSchoolSearchFullButton).Click += (sender, e) =>
             {
                 analytics.Event(new AnalyticsEvent
                 {

@@ -35,9 +35,9 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 SearchFilterSortingBundle filterBundle = data.FilterSortingBundle;
                 // Without a report config the header acts on a saved search; with a buyer tour it
                 // renames the tour.
-                bool IsBuyerTour = data.ReportConfig != null && data.ReportConfig.State.IsBuyerTour;
+                bool isBuyerTour = data.ReportConfig != null && data.ReportConfig.State.IsBuyerTour;
 
-                if (!IsBuyerTour)
+                if (!isBuyerTour)
                 {
                     SavedHelper.AddSearch(data.SearchResponse.Criteria, true, filterBundle.UserDisplayName, (result) =>
                     {

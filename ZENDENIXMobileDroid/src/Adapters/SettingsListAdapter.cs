@@ -603,7 +603,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         CachedImageView voiceToggle;
 
         bool isRecordingVoice;
-        int VOICE_COMMAND_REQUEST_CODE;
+        int voiceCommandRequestCode;
         string voiceCommandMessage;
 
         public VoiceRecordingBuilder(Android.Views.View layoutView, int editTextResourceId = Resource.Id.SearchText, int voiceToggleResourceId = Resource.Id.VoiceToggle, int voiceCommandRequestCode = 1111, string voiceCommandMessage = "Speak address to search")
@@ -613,7 +613,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
             editText = layoutView.FindViewById<EditText>(editTextResourceId);
             voiceToggle = layoutView.FindViewById<CachedImageView>(voiceToggleResourceId);
 
-            this.VOICE_COMMAND_REQUEST_CODE = voiceCommandRequestCode;
+            this.voiceCommandRequestCode = voiceCommandRequestCode;
             this.voiceCommandMessage = voiceCommandMessage;
         }
 
@@ -652,7 +652,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 var currentFragment = NavigationHelper.CurrentFragment;
                 // The request is started from the current fragment, so that fragment must forward
                 // its result to HandleVoiceCommandResult using the same request code.
-                currentFragment.StartActivityForResult(intent, VOICE_COMMAND_REQUEST_CODE);
+                currentFragment.StartActivityForResult(intent, voiceCommandRequestCode);
 
                 ServiceLocator.Get<IAnalyticsService>().Event(new AnalyticsEvent("Speech To Text Enabled"), validMenuOption: true);
             }
@@ -660,11 +660,11 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         public void HandleVoiceCommandResult(int requestCode, Result resultCode, Intent data)
         {
-            if (requestCode == VOICE_COMMAND_REQUEST_CODE)
+            if (requestCode == voiceCommandRequestCode)
             {
                 this.isRecordingVoice = false;
             }
-            if (requestCode == VOICE_COMMAND_REQUEST_CODE && resultCode == Result.Ok)
+            if (requestCode == voiceCommandRequestCode && resultCode == Result.Ok)
             {
                 var matches = data.GetStringArrayListExtra(Android.Speech.RecognizerIntent.ExtraResults);
                 // With a single result requested, the best match replaces the search text. An

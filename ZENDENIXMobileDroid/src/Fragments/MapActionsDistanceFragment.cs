@@ -210,13 +210,13 @@ namespace ZENDENIX.Mobile.Droid.Fragments
         this.radiusCircle.Remove();
       }
 
-      PolygonParameters polyGonTheme = new PolygonParameters();
+      PolygonParameters polygonTheme = new PolygonParameters();
       using (var circleOptions = new CircleOptions()
                                       .InvokeCenter(this.data.Location.ToLatLng())
                                       .InvokeRadius(radiusInMeters)
-                                      .InvokeFillColor(polyGonTheme.FillColor)
-                                      .InvokeStrokeColor(polyGonTheme.StrokeColor)
-                                      .InvokeStrokeWidth(polyGonTheme.StrokeWidth))
+                                      .InvokeFillColor(polygonTheme.FillColor)
+                                      .InvokeStrokeColor(polygonTheme.StrokeColor)
+                                      .InvokeStrokeWidth(polygonTheme.StrokeWidth))
         this.radiusCircle = this.googleMap.AddCircle(circleOptions);
 
       LatLngBounds.Builder builder = new LatLngBounds.Builder();
