@@ -82,7 +82,7 @@ namespace ZENDENIX.Mobile.Droid
 			double deltaLatitude = (second.Latitude - first.Latitude).DegreesToRadians();
 			double deltaLongitude = (second.Longitude - first.Longitude).DegreesToRadians();
 			double haversine = Math.Sin(deltaLatitude / 2d) * Math.Sin(deltaLatitude / 2d)
-				+ Math.Cos((double)first.Latitude.DegreesToRadians()) * Math.Cos((double)second.Latitude.DegreesToRadians()) * Math.Sin(deltaLongitude / 2d) * Math.Sin(deltaLongitude / 2d);
+				+ Math.Cos(first.Latitude.DegreesToRadians()) * Math.Cos(second.Latitude.DegreesToRadians()) * Math.Sin(deltaLongitude / 2d) * Math.Sin(deltaLongitude / 2d);
 			double centralAngle = 2d * Math.Asin(Math.Min(1d, Math.Sqrt(haversine)));
 
 			return (decimal)centralAngle * earthRadius;
@@ -104,11 +104,11 @@ namespace ZENDENIX.Mobile.Droid
 
 			for (int x = 0; x <= 360; x++) {
 				// convert to radians
-				double brng = (double)x.DegreesToRadians();
-				double latitude = Math.Asin(Math.Sin((double)lat) * Math.Cos((double)rad) + Math.Cos((double)lat) * Math.Sin((double)rad) * Math.Cos(brng));
+				double brng = x.DegreesToRadians();
+				double latitude = Math.Asin(Math.Sin((double)lat) * Math.Cos(rad) + Math.Cos((double)lat) * Math.Sin(rad) * Math.Cos(brng));
 				// Longitude is not wrapped, so circles that cross the antimeridian can return
 				// values outside -180 to 180.
-				double longitude = (double)lng + Math.Atan2(Math.Sin(brng) * Math.Sin((double)rad) * Math.Cos((double)lat), Math.Cos((double)rad) - Math.Sin((double)lat) * Math.Sin(latitude));
+				double longitude = (double)lng + Math.Atan2(Math.Sin(brng) * Math.Sin(rad) * Math.Cos((double)lat), Math.Cos(rad) - Math.Sin((double)lat) * Math.Sin(latitude));
 
 				points.Add(new GeoPointModel {
 					Latitude = ((decimal)latitude).RadiansToDegrees(),

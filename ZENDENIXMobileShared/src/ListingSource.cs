@@ -34,14 +34,9 @@ namespace ZENDENIX.Mobile.Shared
 
         public bool Equals(ListingSource toCompare)
         {
-            var result = false;
-          
-                // A null State on the compared source matches any State; the flag properties never
-                // take part in equality.
-                result = ((toCompare.State == null || toCompare.State.Equals(State)) && Equals(toCompare.Organization, Organization) && toCompare.AgentId == AgentId);
-            
-         
-            return result;
+            // A null State on the compared source matches any State; the flag properties never
+            // take part in equality.
+            return (toCompare.State == null || toCompare.State.Equals(State)) && Equals(toCompare.Organization, Organization) && toCompare.AgentId == AgentId;
         }
 
         public override int GetHashCode()

@@ -44,7 +44,7 @@ public class WelcomeActivity : ActivityBase
     {
         for (var i = pager.Adapter.Count-1; i >= 0; i--)
         {
-            var d = ((ViewGroup)pager).GetChildAt(i);
+            var d = pager.GetChildAt(i);
             if (d != null)
             {
                 pager.Adapter.DestroyItem(pager, i, d);

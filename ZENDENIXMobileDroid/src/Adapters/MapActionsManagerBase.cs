@@ -473,7 +473,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
             var overlay = layoutView.FindViewById<ViewGroup>(Resource.Id.mapActionsMenu);
             var container = layoutView.FindViewById<ViewGroup>(Resource.Id.mapActionsBackgroundOverlay);
             int px = Convert.ToInt32(ApplicationContext.Activity.Resources.GetDimension(Resource.Dimension.map_actions_invisible_menu_dp));
-            var layoutParams = ((RelativeLayout.LayoutParams)overlay.LayoutParameters);
+            var layoutParams = (RelativeLayout.LayoutParams)overlay.LayoutParameters;
 
             // The start margins are applied here and MarginAnimation then runs from the start
             // value to the end value. For example, with px = 300, showing goes from -300 to 0, and
@@ -654,9 +654,6 @@ namespace ZENDENIX.Mobile.Droid.Adapters
                 }, true);
 
                 HideSchoolsOptions();
-
-                var bounds = bundle.Map.Projection.VisibleRegion.LatLngBounds;
-                var poi = bounds.Center.ToGeoPointModel();
 
                 var args = new SchoolSearchArgs()
                 {

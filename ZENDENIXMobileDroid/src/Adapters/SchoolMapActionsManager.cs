@@ -71,7 +71,7 @@ namespace ZENDENIX.Mobile.Droid.Adapters
         {
             layoutView.FindViewById<TextView>(Resource.Id.trafficCounts).Click += (sender, e) =>
             {
-                var schoolPlugin = (bundle.Plugin as SchoolMapPlugin);
+                var schoolPlugin = bundle.Plugin as SchoolMapPlugin;
 
                 //Set search criteria traffic counts enabled to true, since user enabled it from map actions
                 schoolPlugin.Data.TrafficCountsEnabled = true;

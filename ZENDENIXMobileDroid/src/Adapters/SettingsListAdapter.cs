@@ -411,7 +411,6 @@ namespace ZENDENIX.Mobile.Droid.Adapters
 
         private void HighlightGroup(int groupPosition, View groupHeadView, bool updateOtherGroupHeaderViews)
         {
-            var activity = (ActivityBase)ApplicationContext.Activity;
             var selected = groupPosition == selectedGroupPosition;
 
             if (updateOtherGroupHeaderViews)

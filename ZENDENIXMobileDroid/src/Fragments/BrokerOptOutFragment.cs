@@ -89,7 +89,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 this.AnswerQuestion(false);
             };
 
-            ((this.layoutView as ScrollView)).ScrollChange += (sender, e) =>
+            this.layoutView.ScrollChange += (sender, e) =>
             {
                 // Controller stays null until the video is prepared.
                 if (this.mediaController != null)

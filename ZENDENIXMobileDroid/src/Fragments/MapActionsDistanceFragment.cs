@@ -52,7 +52,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
       if (savedInstanceState == null && !customDialogBuilder.DialogViewed(DialogKey.MapActionsDistance))
       {
         this.layoutView.FindViewById<ViewGroup>(Resource.Id.map_actions_distance_alert_container).Visibility = ViewStates.Visible;
-      };
+      }
 
     }
 

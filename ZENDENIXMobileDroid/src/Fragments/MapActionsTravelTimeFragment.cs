@@ -33,7 +33,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
         private TouchMapView mapView;
 		private GoogleMap googleMap;
-        private Android.Gms.Maps.Model.Marker marker;
+        private Marker marker;
         private Polygon polygon;
         private int polygonRequest;
         private SeekBar seekBar;
@@ -64,7 +64,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
             // Map factories such as BitmapDescriptorFactory and CameraUpdateFactory can only be
             // used once the maps library is initialized.
             MapsInitializer.Initialize(this.Activity);
-            MapReadyListener mapReadyListener = new ZENDENIX.Mobile.Droid.Adapters.MapReadyListener();
+            MapReadyListener mapReadyListener = new MapReadyListener();
             mapReadyListener.MapReady += this.MapInitialize;
             // The map arrives asynchronously, so everything that touches googleMap is set up in
             // MapInitialize, not here.
@@ -277,7 +277,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 			this.Analytics.Event(new AnalyticsEvent
 			{
 				Action = "Map Actions Travel Time Searched",
-				Attributes = new System.Collections.Generic.Dictionary<string, string>{
+				Attributes = new Dictionary<string, string>{
 					{"Type", (this.data.IsPropertySearch ? "Property" : "School")},
 					{"Search Type", (this.data.ShowingWalkTime ? "Walk" : "Drive")}
                 }

@@ -51,7 +51,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
                 {
                     // Only map moves tagged with this instance's id are handled, because other
                     // instances can share the hub. Content is the show/hide flag.
-                    UpdateAmbientColumnDisplay(View, (bool)m.Content);
+                    UpdateAmbientColumnDisplay(View, m.Content);
                 }
             });
 
@@ -87,7 +87,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
                     // The custom view is swapped and rewired only when the bar changes to the
                     // Ambient variant.
-                    if (actionBar != null && (MapActionBar)m.Content == MapActionBar.Ambient)
+                    if (actionBar != null && m.Content == MapActionBar.Ambient)
                     {
                         actionBar.SetCustomView(Resource.Layout.tablet_ambient_flow_action_bar);
                         SetupDefaultActionBarEvents(actionBar);
