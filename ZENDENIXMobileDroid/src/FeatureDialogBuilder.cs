@@ -71,7 +71,7 @@ namespace ZENDENIX.Mobile.Droid
 		private DialogBase CreateDialog(NotificationArgs args)
 		{
 			var dialog = new DialogBase(context, new DialogLifetimeListener());
-			dialog.RequestWindowFeature(1);
+			dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
 			dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
 			// Ensures Dismiss and Cancel can reach this dialog even if a caller cleared the
 			// listener.

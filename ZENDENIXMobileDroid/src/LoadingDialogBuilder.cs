@@ -55,8 +55,7 @@ namespace ZENDENIX.Mobile.Droid
 			messageView.Text = message;
 
 			var dialog = new DialogBase(context, new DialogLifetimeListener());
-			// Feature id 1 asks for a window without a title bar.
-			dialog.RequestWindowFeature(1);
+			dialog.RequestWindowFeature((int)Android.Views.WindowFeatures.NoTitle);
 			dialog.SetContentView(layout);
 			dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
 

@@ -21,6 +21,8 @@ public enum StatusBarVisibility { Hidden = 4 }
 [Flags]
 public enum WindowManagerFlags { Fullscreen = 1024 }
 
+public enum WindowFeatures { NoTitle = 1 }
+
 public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
 
 public partial class MotionEvent(MotionEventActions action, float x, float y) : Java.Lang.Object

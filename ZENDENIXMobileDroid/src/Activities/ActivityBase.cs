@@ -13,6 +13,7 @@ using Android.Views;
 using ZENDENIX.Mobile.Shared;
 using ZENDENIX.Mobile.Shared.CommonEnums;
 using ZENDENIX.Mobile.Shared.Sdk;
+using ZENDENIXMobileAndroid;
 using static ZENDENIX.Mobile.Shared.CommonEnums.LogLevel;
 using static ZENDENIX.Mobile.Shared.ServiceLocator;
 using Activity = Android.App.Activity;
@@ -188,23 +189,23 @@ public abstract class ActivityBase : Activity
 
         switch (requestCode)
         {
-            case 511:
+            case PermissionHelper.REQUEST_CALL_PHONE_PERMISSION:
                 CallHelper.CallAfterPermissionsCheck(PermissionRequestData.PhoneNumber!);
                 return true;
 
-            case 515:
+            case PermissionHelper.REQUEST_CONTACTS_PERMISSION:
                 ContactsHelper.AddZENDENIXHelpDeskToContacts();
                 return true;
 
-            case 519:
+            case PermissionHelper.REQUEST_REPORT_PERMISSION:
                 ReportHelper.ViewReport(PermissionRequestData.Report!, null);
                 return true;
 
-            case 522:
+            case PermissionHelper.REQUEST_PLAT_MAP_PERMISSION:
                 PropertyActionHelper.DownloadPlatMap(PermissionRequestData.PropertyAddress!, PermissionRequestData.PlatMapUrl!);
                 return true;
                 
-            case 520:
+            case PermissionHelper.REQUEST_PROFILE_PHOTO_PERMISSION:
                 if (SettingsHelper.IsInitialized)
                 {
                     SettingsHelper.ProfileViewBuilder.AddPhoto();
@@ -212,7 +213,7 @@ public abstract class ActivityBase : Activity
                 }
                 return false;
                 
-            case 521:
+            case PermissionHelper.REQUEST_PROFILE_LOGO_PERMISSION:
                 if (SettingsHelper.IsInitialized)
                 {
                     SettingsHelper.ProfileViewBuilder.AddLogo();

@@ -38,7 +38,7 @@ namespace ZENDENIX.Mobile.Droid.Fragments
 
       #region Remove Dialog title
 
-      this.RequestWindowFeature(1);
+      this.RequestWindowFeature((int)WindowFeatures.NoTitle);
 
       #endregion
 
