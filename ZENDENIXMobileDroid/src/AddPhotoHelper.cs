@@ -22,7 +22,7 @@ namespace ZENDENIX.Mobile.Droid
     /// rotating the results.
     /// </summary>
     [SuppressMessage("Code Smell", "S1104:Fields should not have public accessibility", Justification = "Xamarin code")]
-    [SuppressMessage("Style", "CA1416:This call site is reachable on all platforms. 'GetExternalFilesDir(?)' is unsupported on: 'ios' 14.0 and later", Justification = "Planned on fixing")]
+    [SuppressMessage("Style", "CA1416:This call site is reachable on all platforms. 'GetExternalFilesDir(string?)' is unsupported on: 'ios' 14.0 and later", Justification = "Planned on fixing")]
     public static class AddPhotoHelper
     {
         public const int REQUEST_CODE_PROFILE_PHOTO = 100;

@@ -21,7 +21,7 @@ using Uri = Android.Net.Uri;
 
 namespace ZENDENIX.Mobile.Droid
 {
-    #pragma warning disable CA1416 // This call site is reachable on all platforms. 'GetExternalFilesDir(**▒)' is unsupported on: 'ios' 14.0 and later
+    #pragma warning disable CA1416 // This call site is reachable on all platforms. 'GetExternalFilesDir(string?)' is unsupported on: 'ios' 14.0 and later
     /// <summary>
     /// Static helpers for sharing, listing, reading and deleting local files. Files shared with
     /// other apps go out through the FileProvider authority, never as raw file paths.
@@ -366,4 +366,4 @@ namespace ZENDENIX.Mobile.Droid
         }
     }
 }
-#pragma warning restore CA1416 // This call site is reachable on all platforms. 'GetExternalFilesDir(**▒)' is unsupported on: 'ios' 14.0 and later
+#pragma warning restore CA1416 // This call site is reachable on all platforms. 'GetExternalFilesDir(string?)' is unsupported on: 'ios' 14.0 and later

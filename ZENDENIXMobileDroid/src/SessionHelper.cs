@@ -61,7 +61,10 @@ namespace ZENDENIX.Mobile.Droid
 		}
 
 		private static void UpdateLogDate()
-		{			var settings = ZENDENIX.Mobile.Shared.AuthContext.Settings;			settings.LastSessionLogDate = DateTime.UtcNow;			settings.SaveClientSettings();
+		{
+			var settings = ZENDENIX.Mobile.Shared.AuthContext.Settings;
+			settings.LastSessionLogDate = DateTime.UtcNow;
+			settings.SaveClientSettings();
 		}
 	}
 }
