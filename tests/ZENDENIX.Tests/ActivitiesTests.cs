@@ -16,7 +16,7 @@ using static ZENDENIX.Tests.ApiSignInTests;
 
 namespace ZENDENIX.Tests
 {
-    // J1 app start and upgrade, J3 device registration, J4 welcome guide, J5 settings text, J10 permission answers.
+    // App start and upgrade, device registration, welcome guide, settings text, permission answers.
     public class ActivitiesTests
     {
         static void Restart()

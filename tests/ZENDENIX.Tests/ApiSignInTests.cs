@@ -12,7 +12,7 @@ using AndroidDevice = Android.Host.Device;
 
 namespace ZENDENIX.Tests
 {
-    // J2 sign in / sign out, J20 usage log, the data-call exception handler.
+    // Sign in / sign out, usage log, the data-call exception handler.
     public class ApiSignInTests
     {
         internal static void LinkThisDevice(string email)

@@ -9,7 +9,7 @@ using Id = ZENDENIX.Mobile.Droid.Resource.Id;
 
 namespace ZENDENIX.Tests
 {
-    // J11: feature, custom and loading dialogs and notifications, shown from the running app.
+    // Feature, custom and loading dialogs and notifications, shown from the running app.
     public class DialogsTests
     {
         static bool Toasted(string text) => TestHost.WaitFor(() => AndroidDevice.Toasts.Any(t => t.Contains(text)), 3000);

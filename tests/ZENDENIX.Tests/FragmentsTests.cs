@@ -15,8 +15,8 @@ using Device = Android.Host.Device;
 
 namespace ZENDENIX.Tests
 {
-    // Navigation (J17), the tablet home with its ambient, map, list and details columns (J21),
-    // paged results (J28) and the tenant report of the details column (J8), on the Phoenix sample data.
+    // Navigation, the tablet home with its ambient, map, list and details columns,
+    // paged results and the tenant report of the details column, on the Phoenix sample data.
     [Collection("device")]
     public class FragmentsTests
     {

@@ -20,7 +20,7 @@ using Id = ZENDENIX.Mobile.Droid.Resource.Id;
 
 namespace ZENDENIX.Tests
 {
-    // J12-J16, J18, J19: the app's public helpers called on the running app.
+    // The app's public helpers called on the running app.
     public class HelpersTests : IDisposable
     {
         readonly string[] handlers = AndroidDevice.IntentHandlers.ToArray();

@@ -12,8 +12,8 @@ using Device = Android.Host.Device;
 
 namespace ZENDENIX.Tests
 {
-    // The map actions menus (J22, J23), the property map's header and footer (J24) and the
-    // distance, travel-time and broker opt-out screens they open (J25-J27), driven on the tablet
+    // The map actions menus, the property map's header and footer and the
+    // distance, travel-time and broker opt-out screens they open, driven on the tablet
     // home map of the agent (Phoenix sample data).
     [Collection("device")]
     public class MapTests

@@ -15,7 +15,7 @@ using Device = Android.Host.Device;
 
 namespace ZENDENIX.Tests
 {
-    // The distance, travel-time and broker opt-out screens (J25-J27), opened from the tablet home map.
+    // The distance, travel-time and broker opt-out screens, opened from the tablet home map.
     [Collection("device")]
     public class SearchTests
     {

@@ -17,7 +17,7 @@ using Device = Android.Host.Device;
 
 namespace ZENDENIX.Tests
 {
-    // J6 settings screen, J7 voice search input, J9 password strength.
+    // Settings screen, voice search input, password strength.
     [Collection("device")]
     public class SettingsTests
     {
